@@ -193,8 +193,9 @@ namespace Flash75Core
 					return -2;
 				}
 			}
-			// PeelTime is passed straight to Sleep as milliseconds.
-			this.Sleep((int)(this._ModelingInfo.PeelTime));
+			// PeelTime is in seconds, as Irr_Before and Irr_After are, so it is turned into
+			// milliseconds for Sleep.
+			this.Sleep((int)(this._ModelingInfo.PeelTime * 1000d));
 			this._ProcDevice.move_speed(this._ModelingInfo.UpSpeed);
 			status = this._ProcDevice.line_move(move, ref TelroNia.qsbase._ProcStatus.cur_pos);
 			if (status == TelroNia.enCommStatus.COMM_OK)

@@ -75,6 +75,119 @@ namespace TelroNia
         }
     }
 
+    public struct PointDbl
+    {
+        public double x;		//x座標
+        public double y;		//y座標
+
+        public PointDbl(double dx, double dy)
+        {
+            this.x = dx;
+            this.y = dy;
+        }
+        public void clear()
+        {
+            this.x = 0.0;
+            this.y = 0.0;
+        }
+
+        public bool set(double dx, double dy)
+        {
+            this.x = dx;
+            this.y = dy;
+            return true;
+        }
+
+        /// <summary>
+        /// Splits on ';', matching the format the settings are written with; bad fields become 0
+        /// and the result is true only with at least two fields.
+        /// </summary>
+        public bool set(string points)
+        {
+            clear();
+            string[] stValue = points.Split(';');
+            if (1 <= stValue.Length && !double.TryParse(stValue[0],
+                NumberStyles.Float, CultureInfo.GetCultureInfo("ja-JP"), out x))
+                x = 0.0;
+            if (2 <= stValue.Length && !double.TryParse(stValue[1],
+                NumberStyles.Float, CultureInfo.GetCultureInfo("ja-JP"), out y))
+                y = 0.0;
+            return 2 <= stValue.Length;
+        }
+
+        public string ToValueString(string format = "{0:0.000000};{1:0.000000}")
+        {
+            return string.Format(CultureInfo.GetCultureInfo("ja-JP"), format, x, y);
+        }
+
+        // オペレータ
+        public static PointDbl operator +(PointDbl pnt1, PointDbl pnt2)
+        {
+            return new PointDbl(pnt1.x + pnt2.x, pnt1.y + pnt2.y);
+        }
+    }
+
+    public struct PointInt
+    {
+        public int x;		//x座標
+        public int y;		//y座標
+
+        public PointInt(int ix, int iy)
+        {
+            this.x = ix;
+            this.y = iy;
+        }
+
+        public bool set(string points)
+        {
+            string[] stValue = points.Split(';');
+            if (!int.TryParse(stValue[0], out x)) x = 0;
+            if (2 > stValue.Length || !int.TryParse(stValue[1], out y)) y = 0;
+            return 2 <= stValue.Length;
+        }
+
+        public string ToValueString(string format = "{0};{1}")
+        {
+            return string.Format(format, x, y);
+        }
+    }
+
+    public struct MinMaxInt
+    {
+        public int min;
+        public int max;
+
+        public MinMaxInt(int imin, int imax)
+        {
+            this.min = imin;
+            this.max = imax;
+        }
+
+        public bool set(int imin, int imax)
+        {
+            this.min = imin;
+            this.max = imax;
+            return true;
+        }
+
+        /// <summary>
+        /// Reads "min;max"; a missing or unparsable field returns false and keeps both values.
+        /// </summary>
+        public bool set(string minmax)
+        {
+            int imin, imax;
+            string[] stValue = minmax.Split(';');
+            if (stValue.Length < 2 || !int.TryParse(stValue[0], out imin) || !int.TryParse(stValue[1], out imax))
+                return false;
+            return set(imin, imax);
+        }
+
+        public string ToValueString(string format = "{0};{1}")
+        {
+            return string.Format(format, min, max);
+        }
+    }
+
     public struct MinMaxDbl
     {
         public double min;

@@ -91,6 +91,9 @@ namespace TelroNia
 
 			FPAT,
 			FPATSOLDER,
+
+			AUTO,                              // QSinit: taken from Config.sys
+			FPTB16,
 		}
 
 		public enum enCircleProc : short

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Proc;
 
 namespace TelroNia
 {
@@ -64,8 +63,8 @@ namespace TelroNia
         public const int FPZ_MOVE = 2;
         public const int FPZ_OPEN = 1;
 
-        private static Proc.PointInt EntryDir;
-        private static Proc.PointInt EscapeDir;
+        private static PointInt EntryDir;
+        private static PointInt EscapeDir;
         private static int CheckFlag;
         private static int iProcCounter;
         private static string CirBuffer;
@@ -75,10 +74,10 @@ namespace TelroNia
         /// Opens the port and checks that the device answers. Homing is marked as required and the
         /// interlock is cleared first, so a reconnect never inherits the previous session's state.
         /// </summary>
-        protected Enum.enCommStatus FPZ_Open()
+        protected enCommStatus FPZ_Open()
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus;
+            enStatus _status;
+            enCommStatus _retStatus;
 
             LimitFlag = 1;      // 強制原点復帰必要有り
 
@@ -91,7 +90,7 @@ namespace TelroNia
             _status = Dev_Open();
 
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -103,7 +102,7 @@ namespace TelroNia
 
             _status = Dev_Send_CMD("C\r");
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -112,10 +111,10 @@ namespace TelroNia
             _status = Dev_Get(1, out _getBuf);
             // An illegal-command reply is expected before the machine has been homed, so it is not
             // treated as a failed open. Any other error from this read is reported.
-            if (_status != Enum.enStatus.RS_ERR_ILLEGAL)
+            if (_status != enStatus.RS_ERR_ILLEGAL)
             {
                 _retStatus = FPZ_Error(_status);
-                if (_retStatus != Enum.enCommStatus.COMM_OK)
+                if (_retStatus != enCommStatus.COMM_OK)
                 {
                     return _retStatus;
                 }
@@ -125,37 +124,37 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_Close()
+        protected enCommStatus FPZ_Close()
         {
             Dev_Close();
-            return Proc.Enum.enCommStatus.COMM_OK;
+            return enCommStatus.COMM_OK;
         }
         /// <summary>
         /// Sends a tool position. TP may be one below ATCMinMax.min, because it is sent as TP+1.
         /// For example, TP 0 with Tx 100 and Ty 200 sends "TP1 100,200".
         /// </summary>
-        protected Enum.enCommStatus FPZ_Set_Tool(int TP, int Tx, int Ty)
+        protected enCommStatus FPZ_Set_Tool(int TP, int Tx, int Ty)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
+            enStatus _status = enStatus.RS_OK;
             // This guard appears in nearly every command. Once FPZ_Error has latched ErrFlag,
             // commands are refused without being sent until an OK status clears the latch, unless
             // AfterErrFlag is set.
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             // After an interlock error, every guarded command is refused until the port is
             // reopened through FPZ_Open.
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if ((TP < (qsbase.ATCMinMax.min - 1)) || (TP > qsbase.ATCMinMax.max))
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = string.Format("TP{0} {1},{2}\r", TP + 1, Tx, Ty);
@@ -164,22 +163,22 @@ namespace TelroNia
                 TelroNia.Cam.LogWriteLine(_BufSend);
             }
             _status = Dev_Send_CMD(_BufSend);
-            Enum.enCommStatus _retStatus = FPZ_Error(_status);
+            enCommStatus _retStatus = FPZ_Error(_status);
 
             FPZ_Up_ProcCounter();
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_Set_Offset(int Sx, int Sy)
+        protected enCommStatus FPZ_Set_Offset(int Sx, int Sy)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
+            enStatus _status = enStatus.RS_OK;
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = string.Format("OF {0},{1}\r", Sx, Sy);
@@ -188,7 +187,7 @@ namespace TelroNia
                 TelroNia.Cam.LogWriteLine(_BufSend);
             }
             _status = Dev_Send_CMD(_BufSend);
-            Enum.enCommStatus _retStatus = FPZ_Error(_status);
+            enCommStatus _retStatus = FPZ_Error(_status);
 
             FPZ_Up_ProcCounter();
             return _retStatus;
@@ -197,10 +196,10 @@ namespace TelroNia
         /// Sends the Z height for a Z position slot. Depending on simulation and camera settings,
         /// the value sent may replace z with a height computed from the stock and camera offset.
         /// </summary>
-        public Enum.enCommStatus FPZ_Set_ZPos(Enum.ZPosition ZP, int z)
+        public enCommStatus FPZ_Set_ZPos(ZPosition ZP, int z)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
             string _BufSend;
             int _setData = 0;
             bool SoftFlag;
@@ -208,19 +207,19 @@ namespace TelroNia
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             // Only slots 1 to 5 are accepted here. FPZ_ZMove, by contrast, moves to slots 0 to 3.
             if ((int)ZP < 1 || (int)ZP >= 6)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
 
@@ -231,11 +230,11 @@ namespace TelroNia
             // with a positive Z offset. For example, simulation with the camera offset on and slot
             // ZPOS1 gives 21.
             int _z_flag = (int)ZP;
-            if (ZP == Enum.ZPosition.ZPOS1)
+            if (ZP == ZPosition.ZPOS1)
             {
                 _z_flag = 1;
             }
-            else if (ZP == Enum.ZPosition.ZPOS2)
+            else if (ZP == ZPosition.ZPOS2)
             {
                 _z_flag = 2;
             }
@@ -293,7 +292,7 @@ namespace TelroNia
                     SoftFlag = ZSoftLimitCheck(_setData);
                     if (SoftFlag == true)
                     {
-                        MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERR_SOFTLIMIT_Z), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                        MessageBox.Show(qsmsg.Message(qsmsg.enMsg.ERR_SOFTLIMIT_Z), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                         // When the height is past the soft limit, it is replaced by half of the Z
                         // soft limit in pulses, and the command is still sent.
                         _setData = qsbase._SoftLimit.ZPulse / 2;
@@ -311,7 +310,7 @@ namespace TelroNia
                     SoftFlag = ZSoftLimitCheck(_setData);
                     if (SoftFlag == true)
                     {
-                        MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERR_SOFTLIMIT_Z), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                        MessageBox.Show(qsmsg.Message(qsmsg.enMsg.ERR_SOFTLIMIT_Z), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                         _setData = qsbase._SoftLimit.ZPulse / 2;
                         break;
                     }
@@ -340,31 +339,31 @@ namespace TelroNia
         /// <summary>
         /// ZS must be 0 or 1 (ZSPD0 or ZSPD1), and speed must lie within the specification range.
         /// </summary>
-        protected Enum.enCommStatus FPZ_Set_ZSpeed(int ZS, double speed)
+        protected enCommStatus FPZ_Set_ZSpeed(int ZS, double speed)
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus;
+            enStatus _status;
+            enCommStatus _retStatus;
             string _BufSend;
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if ((ZS < ZSPD0) || ZS > ZSPD1)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
             if ((speed < qsbase._ProcSpecification.SpeedMinMax.min) || (speed > qsbase._ProcSpecification.SpeedMinMax.max))
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
             // When SpeedType is 1, the speed is sent with one decimal place. Otherwise the
             // fraction is truncated. For example, 12.7 sends "ZS0 12.7" or "ZS0 12".
@@ -389,23 +388,23 @@ namespace TelroNia
         /// <summary>
         /// Same speed range and format rules as FPZ_Set_ZSpeed, sent as "S".
         /// </summary>
-        protected Enum.enCommStatus FPZ_Set_XYSpeed(double speed)
+        protected enCommStatus FPZ_Set_XYSpeed(double speed)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
+            enStatus _status = enStatus.RS_OK;
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if ((speed < qsbase._ProcSpecification.SpeedMinMax.min) || (speed > qsbase._ProcSpecification.SpeedMinMax.max))
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
             string _BufSend;
 
@@ -422,7 +421,7 @@ namespace TelroNia
                 TelroNia.Cam.LogWriteLine(_BufSend);
             }
             _status = Dev_Send_CMD(_BufSend);
-            Enum.enCommStatus _retStatus = FPZ_Error(_status);
+            enCommStatus _retStatus = FPZ_Error(_status);
 
             FPZ_Up_ProcCounter();
             return _retStatus;
@@ -430,23 +429,23 @@ namespace TelroNia
         /// <summary>
         /// The spindle speed must be positive.
         /// </summary>
-        protected Enum.enCommStatus FPZ_Set_RSpeed(int Rspeed)
+        protected enCommStatus FPZ_Set_RSpeed(int Rspeed)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
+            enStatus _status = enStatus.RS_OK;
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (Rspeed <= 0)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
             string _BufSend = string.Format("RS {0}\r", Rspeed);
             if (qsbase.LogFlag != 0)
@@ -454,7 +453,7 @@ namespace TelroNia
                 TelroNia.Cam.LogWriteLine(_BufSend);
             }
             _status = Dev_Send_CMD(_BufSend);
-            Enum.enCommStatus _retStatus = FPZ_Error(_status);
+            enCommStatus _retStatus = FPZ_Error(_status);
 
             FPZ_Up_ProcCounter();
             return _retStatus;
@@ -463,19 +462,19 @@ namespace TelroNia
         /// Sends a dwell. WTime is divided by 100 with integer division: 250 sends "W 2", and
         /// anything from 1 to 99 sends "W 0". A WTime of 0 sends nothing.
         /// </summary>
-        public Enum.enCommStatus FPZ_Wait(int WTime)
+        public enCommStatus FPZ_Wait(int WTime)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (WTime != 0)
@@ -502,23 +501,23 @@ namespace TelroNia
         /// for the axis angle and the step actually sent is the difference from the corrected
         /// position last commanded.
         /// </summary>
-        protected Enum.enCommStatus FPZ_XYMove(int x, int y)
+        protected enCommStatus FPZ_XYMove(int x, int y)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend;
-            Proc.PointInt _CorPulse;
+            PointInt _CorPulse;
 
             _CorPulse.x = x;
             _CorPulse.y = y;
@@ -529,7 +528,7 @@ namespace TelroNia
             if (!Cal.ZERO((90 - qsbase.OriginCross)))
             {
 
-                Proc.PointDbl _CorRev;
+                PointDbl _CorRev;
                 qsbase.pulse_to_cord(_CorPulse, out _CorRev);
 
                 qsbase.MachinToProc(_CorRev, out _CorRev);
@@ -549,7 +548,7 @@ namespace TelroNia
                 }
 
 
-                Proc.PointDbl _CorMachin;
+                PointDbl _CorMachin;
 
                 CalToMachineAxis(_CorRev, out _CorMachin);
 
@@ -575,7 +574,7 @@ namespace TelroNia
                 if (CircleFlag == 1)
                 {
                     _retStatus = FPZ_CirFlag(2);
-                    if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+                    if (_retStatus != enCommStatus.COMM_OK)
                     {
                         return _retStatus;
                     }
@@ -590,9 +589,9 @@ namespace TelroNia
                 }
                 else
                 {
-                    _retStatus = Enum.enCommStatus.COMM_OK;
+                    _retStatus = enCommStatus.COMM_OK;
                 }
-                if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+                if (_retStatus != enCommStatus.COMM_OK)
                 {
                     return _retStatus;
                 }
@@ -631,7 +630,7 @@ namespace TelroNia
                 }
                 else
                 {
-                    _status = Enum.enStatus.RS_OK;
+                    _status = enStatus.RS_OK;
                 }
             }
             else
@@ -639,7 +638,7 @@ namespace TelroNia
                 _status = Dev_Send_CMD(_BufSend);
             }
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -661,21 +660,21 @@ namespace TelroNia
         /// Absolute move to abs plus offset. Afterwards the current position equals offset, so
         /// later relative moves count from the offset.
         /// </summary>
-        protected Enum.enCommStatus FPZ_XY_ABS(Proc.PointInt abs, Proc.PointInt offset)
+        protected enCommStatus FPZ_XY_ABS(PointInt abs, PointInt offset)
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus;
+            enStatus _status;
+            enCommStatus _retStatus;
             string _BufSend;
-            Proc.PointInt _CorPulse;
+            PointInt _CorPulse;
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             // The axis-angle correction here works on the absolute target and does not add the
@@ -686,12 +685,12 @@ namespace TelroNia
             if (!Cal.ZERO((90 - qsbase.OriginCross)))
             {
 
-                Proc.PointDbl _CorRev;
+                PointDbl _CorRev;
                 qsbase.pulse_to_cord(_CorPulse, out _CorRev);
 
                 qsbase.MachinToProc(_CorRev, out _CorRev);
 
-                Proc.PointDbl _CorMachin;
+                PointDbl _CorMachin;
 
                 CalToMachineAxis(_CorRev, out _CorMachin);
 
@@ -708,7 +707,7 @@ namespace TelroNia
             }
             _status = Dev_Send_CMD(_BufSend);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -730,26 +729,26 @@ namespace TelroNia
         /// Moves Z to slot 0 to 3 with "P". A nonzero Force bypasses the error latch, so Z can
         /// still be moved after an error, but not after an interlock.
         /// </summary>
-        protected Enum.enCommStatus FPZ_ZMove(Proc.Enum.ZPosition ZPos, int Force = 0)
+        protected enCommStatus FPZ_ZMove(ZPosition ZPos, int Force = 0)
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus;
+            enStatus _status;
+            enCommStatus _retStatus;
             string _BufSend;
 
             if (Force == 0 && (qsbase.AfterErrFlag == 0 && ErrFlag != 0))
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if ((int)ZPos < 0 || (int)ZPos > 3)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             _BufSend = string.Format("P{0}\r", (int)ZPos);
@@ -771,27 +770,27 @@ namespace TelroNia
         /// In simulation mode (SimMode not 0), the spindle command is only logged and OK is
         /// returned.
         /// </summary>
-        protected Enum.enCommStatus FPZ_ROnOff(Proc.Enum.Spindle Spdl)
+        protected enCommStatus FPZ_ROnOff(Spindle Spdl)
         {
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if ((int)Spdl < 0 || (int)Spdl > 1)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
+            enStatus _status = enStatus.RS_OK;
 
             string _BufSend = string.Format("R{0}\r", (int)Spdl);
             if (qsbase.LogFlag != 0)
@@ -812,26 +811,26 @@ namespace TelroNia
         /// Homes XY with "O0" to "O3". FPZ_Error and FPZ_ToolChange call this with 3 to recover
         /// after errors. A successful send clears the "not homed" state.
         /// </summary>
-        public Enum.enCommStatus FPZ_XYOrigin(int O)
+        public enCommStatus FPZ_XYOrigin(int O)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (O < 0 || O > 3)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = string.Format("O{0}\r", O);
@@ -840,7 +839,7 @@ namespace TelroNia
                 TelroNia.Cam.LogWriteLine(_BufSend);
             }
             _status = Dev_Send_CMD(_BufSend);
-            if (_status == Proc.Enum.enStatus.RS_OK)
+            if (_status == enStatus.RS_OK)
             {
                 LimitFlag = 0;
             }
@@ -853,27 +852,27 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_Set_ASwitch(int A)
+        protected enCommStatus FPZ_Set_ASwitch(int A)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             // Only 0 and 1 are sent as "A0" or "A1".
             if (A < 0 || A > 1)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = string.Format("A{0}\r", A);
@@ -890,26 +889,26 @@ namespace TelroNia
         /// <summary>
         /// H is TOOLREL (0) or TOOLHOLD (1). A successful send also clears the "not homed" state.
         /// </summary>
-        protected Enum.enCommStatus FPZ_ToolHold(int H)
+        protected enCommStatus FPZ_ToolHold(int H)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (H < TOOLREL || H > TOOLHOLD)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = string.Format("H{0}\r", H);
@@ -918,7 +917,7 @@ namespace TelroNia
                 TelroNia.Cam.LogWriteLine(_BufSend);
             }
             _status = Dev_Send_CMD(_BufSend);
-            if (_status == Proc.Enum.enStatus.RS_OK)
+            if (_status == enStatus.RS_OK)
             {
                 LimitFlag = 0;
             }
@@ -935,42 +934,42 @@ namespace TelroNia
         /// Tool change: returns tool RTM and takes tool HTM. Both must lie within the ATC range and
         /// must differ.
         /// </summary>
-        protected Enum.enCommStatus FPZ_ToolChange(int RTM, int HTM)
+        protected enCommStatus FPZ_ToolChange(int RTM, int HTM)
         {
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
             string _BufSend, _msg = "";
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (RTM < (qsbase.ATCMinMax.min) || RTM > qsbase.ATCMinMax.max)
             {
-                _msg = Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_TOOLNO);
+                _msg = qsmsg.Message(qsmsg.enMsg.FPZ_ERR_TOOLNO);
             }
 
             if (HTM < (qsbase.ATCMinMax.min) || HTM > qsbase.ATCMinMax.max)
             {
-                _msg = Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_TOOLNO);
+                _msg = qsmsg.Message(qsmsg.enMsg.FPZ_ERR_TOOLNO);
             }
 
             if (RTM == HTM)
             {
-                _msg = Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_TOOLNO);
+                _msg = qsmsg.Message(qsmsg.enMsg.FPZ_ERR_TOOLNO);
             }
 
             if (_msg != "")
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
 
@@ -992,7 +991,7 @@ namespace TelroNia
             _status = Dev_Send_CMD(_BufSend);
             _retStatus = FPZ_Error(_status);
 
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 // FPZ_Error has just latched ErrFlag, which would block the homing command.
                 // AfterErrFlag is set for the call and then restored.
@@ -1000,7 +999,7 @@ namespace TelroNia
                 qsbase.AfterErrFlag = 1;
 
                 FPZ_XYOrigin(3);
-                qsbase._ProcStatus.cur_up_down = Proc.Enum.ZPosition.ZPOS0;
+                qsbase._ProcStatus.cur_up_down = ZPosition.ZPOS0;
 
                 qsbase.AfterErrFlag = _saveAfterErr;
                 return _retStatus;
@@ -1011,17 +1010,17 @@ namespace TelroNia
             // Waits for the device to finish the change before reporting success.
             _retStatus = FPZ_Send_PEND();
 
-            if (_retStatus == Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus == enCommStatus.COMM_OK)
             {
                 LimitFlag = 0;
             }
 
             // When the wait fails, homing runs without lifting the latch, so it is refused if
             // ErrFlag is set.
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 FPZ_XYOrigin(3);
-                qsbase._ProcStatus.cur_up_down = Proc.Enum.ZPosition.ZPOS0;
+                qsbase._ProcStatus.cur_up_down = ZPosition.ZPOS0;
             }
 
             return _retStatus;
@@ -1029,19 +1028,19 @@ namespace TelroNia
         /// <summary>
         /// Sends "TE" and waits for completion. Success clears the "not homed" state.
         /// </summary>
-        protected Enum.enCommStatus FPZ_SubChackUp()
+        protected enCommStatus FPZ_SubChackUp()
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
             string _BufSend = string.Format("{0}\r", "TE");
             if (qsbase.LogFlag != 0)
@@ -1050,7 +1049,7 @@ namespace TelroNia
             }
             _status = Dev_Send_CMD(_BufSend);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -1058,7 +1057,7 @@ namespace TelroNia
             FPZ_Up_ProcCounter();
 
             _retStatus = FPZ_Send_PEND();
-            if (_retStatus == Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus == enCommStatus.COMM_OK)
             {
                 LimitFlag = 0;
             }
@@ -1068,21 +1067,21 @@ namespace TelroNia
         /// <summary>
         /// Sends a lone ESC character with no carriage return.
         /// </summary>
-        protected Enum.enCommStatus FPZ_Send_ESC()
+        protected enCommStatus FPZ_Send_ESC()
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             string _BufSend = "\x1b";
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (qsbase.LogFlag != 0)
@@ -1101,20 +1100,20 @@ namespace TelroNia
         /// finished. The count is reset before the send, so the Dev_Send_CMD inside cannot trigger
         /// another wait.
         /// </summary>
-        protected Enum.enCommStatus FPZ_Send_PEND()
+        protected enCommStatus FPZ_Send_PEND()
         {
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
-            Enum.enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
+            enStatus _status;
             string _getBuf, _BufSend = "C\r";
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (qsbase.LogFlag != 0)
@@ -1126,7 +1125,7 @@ namespace TelroNia
 
             _status = Dev_Send_CMD(_BufSend);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -1145,20 +1144,20 @@ namespace TelroNia
         /// <summary>
         /// Sends WDog with "DS" without a range check.
         /// </summary>
-        protected Enum.enCommStatus FPZ_Dspns(int WDog)
+        protected enCommStatus FPZ_Dspns(int WDog)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
 
@@ -1181,138 +1180,138 @@ namespace TelroNia
         /// commands, and OK clears it. Some errors also change machine state or send further
         /// commands.
         /// </summary>
-        protected Enum.enCommStatus FPZ_Error(Proc.Enum.enStatus ErrCode)
+        protected enCommStatus FPZ_Error(enStatus ErrCode)
         {
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
-            Msg.qsmsg.enMsg _msgMode = Msg.qsmsg.enMsg.NONE;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
+            qsmsg.enMsg _msgMode = qsmsg.enMsg.NONE;
 
             switch (ErrCode)
             {
-                case Enum.enStatus.RS_ERR_THERMAL:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_THERMAL;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_THERMAL:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_THERMAL;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_ORG:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_ORG;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_ORG:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_ORG;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_INTERLOCK:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_INTERLOCK;
+                case enStatus.RS_INTERLOCK:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_INTERLOCK;
                     // An interlock blocks all guarded commands until FPZ_Open. Z and the spindle
                     // are recorded as up and off.
                     IntLockFlag = 1;
 
-                    qsbase._ProcStatus.cur_up_down = Proc.Enum.ZPosition.ZPOS0;
-                    qsbase._ProcStatus.cur_spdl = Proc.Enum.Spindle.OFF;
+                    qsbase._ProcStatus.cur_up_down = ZPosition.ZPOS0;
+                    qsbase._ProcStatus.cur_spdl = Spindle.OFF;
 
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_STATUS:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_STATUS;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_STATUS:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_STATUS;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_SENSOR:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_SENSOR;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_SENSOR:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_SENSOR;
+                    _retStatus = enCommStatus.COMM_NG;
                     // Homing runs from inside error handling. Its send goes back through this
                     // method when it fails.
                     FPZ_XYOrigin(3);
-                    qsbase._ProcStatus.cur_up_down = Proc.Enum.ZPosition.ZPOS0;
+                    qsbase._ProcStatus.cur_up_down = ZPosition.ZPOS0;
                     break;
-                case Enum.enStatus.RS_ERR_ARG:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_DATA;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_DATA:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_DATA;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_CAELMODE:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_ARAM;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_ARAM:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_ARAM;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_MOVE:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_H_LIMIT;
+                case enStatus.RS_ERR_H_LIMIT:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_H_LIMIT;
                     // A hard-limit error marks the machine as needing homing again, so later
                     // illegal replies are reported as "not homed".
                     LimitFlag = 1;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                    _retStatus = enCommStatus.COMM_NG;
                     FPZ_XYOrigin(3);
-                    qsbase._ProcStatus.cur_up_down = Proc.Enum.ZPosition.ZPOS0;
+                    qsbase._ProcStatus.cur_up_down = ZPosition.ZPOS0;
                     break;
-                case Enum.enStatus.RS_ERR_ILLEGAL:
+                case enStatus.RS_ERR_ILLEGAL:
                     // The same device reply is reported as "not homed" when no homing or absolute
                     // move has succeeded since FPZ_Open or the last limit error.
                     if (LimitFlag == 1)
                     {
-                        _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_NOTORG;
+                        _msgMode = qsmsg.enMsg.FPZ_ERR_NOTORG;
                     }
                     else
                     {
-                        _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_ILLEGAL;
+                        _msgMode = qsmsg.enMsg.FPZ_ERR_ILLEGAL;
                     }
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_COMM:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_COMM;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_COMM:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_COMM;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_MACHIN:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_MACHIN;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_MACHIN:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_MACHIN;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_VAI_VAN:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_COND;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_COND:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_COND;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_PORT:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_PORT;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_PORT:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_PORT;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_LPMM_WAIT_OVER:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_ESC;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_ESC:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_ESC;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_RECEIVE:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_RECEIVE;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_RECEIVE:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_RECEIVE;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_RETRY:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_RETRY;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_RETRY:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_RETRY;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_SEND:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_SEND;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_SEND:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_SEND;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_LENGTH:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_LENGTH;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_LENGTH:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_LENGTH;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_NOT_OPEN:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_NOT_OPEN;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_NOT_OPEN:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_NOT_OPEN;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_ACCESS:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_ACCESS;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_ACCESS:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_ACCESS;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_ERR_OPEN:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_OPEN;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                case enStatus.RS_ERR_OPEN:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_OPEN;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
-                case Enum.enStatus.RS_OK:
-                    _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+                case enStatus.RS_OK:
+                    _retStatus = enCommStatus.COMM_OK;
                     break;
-                case Enum.enStatus.RS_ESC:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_SHIFT_ESC;
+                case enStatus.RS_ESC:
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_SHIFT_ESC;
                     // ESC returns a status of its own, COMM_ESC, so callers can tell an operator
                     // stop from a fault. The latch is still set.
-                    _retStatus = Proc.Enum.enCommStatus.COMM_ESC;
+                    _retStatus = enCommStatus.COMM_ESC;
                     break;
                 default:
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_NG;
-                    _retStatus = Proc.Enum.enCommStatus.COMM_NG;
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_NG;
+                    _retStatus = enCommStatus.COMM_NG;
                     break;
             }
 
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 ErrFlag = 1;
 
@@ -1321,22 +1320,22 @@ namespace TelroNia
                     string _BufLog = string.Format("Comm Error({0})", _msgMode);
                     TelroNia.Cam.LogWriteLine(_BufLog);
                 }
-                MessageBox.Show(Msg.qsmsg.Message(_msgMode), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                MessageBox.Show(qsmsg.Message(_msgMode), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                 // After this alarm the spindle is switched off and the latch is cleared, so work
                 // can continue without reopening.
-                if (_msgMode == Msg.qsmsg.enMsg.FPZ_ERR_ARAM)
+                if (_msgMode == qsmsg.enMsg.FPZ_ERR_ARAM)
                 {
-                    FPZ_ROnOff(Proc.Enum.Spindle.OFF);
-                    qsbase._ProcStatus.cur_spdl = Proc.Enum.Spindle.OFF;
+                    FPZ_ROnOff(Spindle.OFF);
+                    qsbase._ProcStatus.cur_spdl = Spindle.OFF;
 
                     // Error クリア
                     ErrFlag = 0;
                 }
 
-                if (_msgMode == Msg.qsmsg.enMsg.FPZ_ERR_SENSOR)
+                if (_msgMode == qsmsg.enMsg.FPZ_ERR_SENSOR)
                 {
-                    _msgMode = Msg.qsmsg.enMsg.FPZ_ERR_KAKUNIN;
-                    MessageBox.Show(Msg.qsmsg.Message(_msgMode), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                    _msgMode = qsmsg.enMsg.FPZ_ERR_KAKUNIN;
+                    MessageBox.Show(qsmsg.Message(_msgMode), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                 }
 
                 // For options 101 and 102, the two digital outputs signal the result. With
@@ -1345,7 +1344,7 @@ namespace TelroNia
                 // instead clears AfterErrFlag.
                 if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
                 {
-                    if (ErrCode != Enum.enStatus.RS_ESC)
+                    if (ErrCode != enStatus.RS_ESC)
                     {
                         if (qsbase.AfterErrFlag == 1)
                         {
@@ -1377,10 +1376,10 @@ namespace TelroNia
         /// buffer, and FPZ_XYMove switches it to 2. Flag 2 buffers. Flag 0 sends whatever is left
         /// from modes 1 or 2. Any other value is simply stored.
         /// </summary>
-        protected Enum.enCommStatus FPZ_CirFlag(int Flag)
+        protected enCommStatus FPZ_CirFlag(int Flag)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
             int _saveFlag = CircleFlag;
 
             // The flag is stored before the flush, so when the flush fails, CircleFlag is already
@@ -1411,7 +1410,7 @@ namespace TelroNia
                             {
                                 _status = Dev_Send_CMD(CirBuffer);
                                 _retStatus = FPZ_Error(_status);
-                                if (_retStatus != Enum.enCommStatus.COMM_OK)
+                                if (_retStatus != enCommStatus.COMM_OK)
                                 {
                                     return _retStatus;
                                 }
@@ -1429,26 +1428,26 @@ namespace TelroNia
         /// <summary>
         /// iAction 0 starts program iProgNo with "LS". iAction 1 ends it with "LE".
         /// </summary>
-        protected Enum.enCommStatus FPZ_Download(int iAction, int iProgNo)
+        protected enCommStatus FPZ_Download(int iAction, int iProgNo)
         {
-            Enum.enStatus _status = Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if ((0 > iAction) || (iAction > 1))
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend;
@@ -1470,33 +1469,33 @@ namespace TelroNia
             FPZ_Up_ProcCounter();
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_SetJOGSpeed(string cAxis, int iSpeed)
+        protected enCommStatus FPZ_SetJOGSpeed(string cAxis, int iSpeed)
         {
-            Enum.enStatus _status = Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             // The axis must be exactly "X", "Y" or "Z", which is case-sensitive.
             if (cAxis != "X" && cAxis != "Y" && cAxis != "Z")
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             if (iSpeed <= 0)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
 
@@ -1514,26 +1513,26 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_SetBitLife(int iLimit)
+        protected enCommStatus FPZ_SetBitLife(int iLimit)
         {
-            Enum.enStatus _status = Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (iLimit <= 0)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
 
@@ -1552,33 +1551,33 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_SetBitShift(int iCount, int iPulse)
+        protected enCommStatus FPZ_SetBitShift(int iCount, int iPulse)
         {
-            Enum.enStatus _status = Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             // A count of zero is allowed, but the pulse count must be positive.
             if (iCount < 0)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             if (iPulse <= 0)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
 
@@ -1596,27 +1595,27 @@ namespace TelroNia
             FPZ_Up_ProcCounter();
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_SetProcMode(int iProc)
+        protected enCommStatus FPZ_SetProcMode(int iProc)
         {
-            Enum.enStatus _status = Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             // Accepts modes 0 to 2, which is wider than the INCPROC and ABSPROC constants.
             if (0 > iProc || iProc > 2)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend;
@@ -1637,23 +1636,23 @@ namespace TelroNia
         /// Y become cur_CorPul, and the current position is worked out from them. For example,
         /// "100,200,50" gives cur_CorPul (100,200) and Z 50.
         /// </summary>
-        protected Enum.enCommStatus FPZ_Current_Read()
+        protected enCommStatus FPZ_Current_Read()
         {
             string _BufSend = "RP\r";
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
             string _BufRev = string.Empty;
             string _COMMA = ",";
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (qsbase.LogFlag != 0)
@@ -1662,7 +1661,7 @@ namespace TelroNia
             }
             _status = Dev_Send_CMD(_BufSend);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -1671,7 +1670,7 @@ namespace TelroNia
 
             _status = Dev_Post_CMD(out _BufRev);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -1683,7 +1682,7 @@ namespace TelroNia
             }
 
             string _msg;
-            Proc.PointDbl _Temp;
+            PointDbl _Temp;
 
             int _point = _BufRev.IndexOf(_COMMA);
             if (_point == -1)
@@ -1693,7 +1692,7 @@ namespace TelroNia
                     _msg = string.Format("Error Poss X = ({0})", _BufRev);
                     TelroNia.Cam.LogWriteLine(_msg);
                 }
-                _status = Enum.enStatus.RS_ERR_STATUS;
+                _status = enStatus.RS_ERR_STATUS;
                 _retStatus = FPZ_Error(_status);
                 return _retStatus;
             }
@@ -1718,7 +1717,7 @@ namespace TelroNia
                     _msg = string.Format("Error Poss Y = ({0})", _BufRev);
                     TelroNia.Cam.LogWriteLine(_msg);
                 }
-                _status = Enum.enStatus.RS_ERR_STATUS;
+                _status = enStatus.RS_ERR_STATUS;
                 _retStatus = FPZ_Error(_status);
                 return _retStatus;
             }
@@ -1736,7 +1735,7 @@ namespace TelroNia
                 qsbase._ProcStatus.cur_pulseZ = 0;
             }
 
-            Proc.PointDbl _CAL;
+            PointDbl _CAL;
 
             // Reverses the XY move correction: pulses to machine coordinates, then process
             // coordinates, then orthogonal axes, minus the home position. This gives the current
@@ -1757,20 +1756,20 @@ namespace TelroNia
         /// <summary>
         /// Sets the process origin. The local position is reset to zero even when the send fails.
         /// </summary>
-        protected Enum.enCommStatus FPZ_Set_ProcOrg(int Pox, int Poy)
+        protected enCommStatus FPZ_Set_ProcOrg(int Pox, int Poy)
         {
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = string.Format("PO {0},{1}\r", Pox, Poy);
@@ -1830,9 +1829,9 @@ namespace TelroNia
         /// Creates a new port on every open. DeviceType 0 selects RS-232C, and any other value
         /// selects USB. The events are hooked even when Open fails.
         /// </summary>
-        protected Enum.enStatus Dev_Open()
+        protected enStatus Dev_Open()
         {
-            Proc.Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
+            enStatus _status = enStatus.RS_OK;
 
             _CommPort = null;
 
@@ -1852,20 +1851,20 @@ namespace TelroNia
 
             return _status;
         }
-        protected Enum.enStatus Dev_Close()
+        protected enStatus Dev_Close()
         {
             if (_CommPort == null)
             {
-                return Proc.Enum.enStatus.RS_ERR_NOT_OPEN;
+                return enStatus.RS_ERR_NOT_OPEN;
             }
 
             return _CommPort.Close();
         }
-        protected Enum.enStatus Dev_SendReady()
+        protected enStatus Dev_SendReady()
         {
             if (_CommPort == null)
             {
-                return Proc.Enum.enStatus.RS_ERR_NOT_OPEN;
+                return enStatus.RS_ERR_NOT_OPEN;
             }
 
             return _CommPort.SendReady();
@@ -1875,11 +1874,11 @@ namespace TelroNia
         /// inserted first, so the device queue cannot grow without limit. For example, with a
         /// maximum of 50, the 51st call first waits, then sends.
         /// </summary>
-        protected Enum.enStatus Dev_Send_CMD(string sBuff)
+        protected enStatus Dev_Send_CMD(string sBuff)
         {
             if (_CommPort == null)
             {
-                return Proc.Enum.enStatus.RS_ERR_NOT_OPEN;
+                return enStatus.RS_ERR_NOT_OPEN;
             }
 
             qsbase.SendCmdCnt++;
@@ -1892,12 +1891,12 @@ namespace TelroNia
 
             return _CommPort.SendCommand(sBuff);
         }
-        protected Enum.enStatus Dev_Post_CMD(out string sBuff)
+        protected enStatus Dev_Post_CMD(out string sBuff)
         {
             sBuff = string.Empty;
             if (_CommPort == null)
             {
-                return Proc.Enum.enStatus.RS_ERR_NOT_OPEN;
+                return enStatus.RS_ERR_NOT_OPEN;
             }
 
             return _CommPort.PostCommand(out sBuff);
@@ -1920,31 +1919,31 @@ namespace TelroNia
             }
             return false;
         }
-        protected Enum.enStatus Dev_Get(int WaitFlag, out string sBuff)
+        protected enStatus Dev_Get(int WaitFlag, out string sBuff)
         {
             sBuff = string.Empty;
             if (_CommPort == null)
             {
-                return Proc.Enum.enStatus.RS_ERR_NOT_OPEN;
+                return enStatus.RS_ERR_NOT_OPEN;
             }
 
             return _CommPort.Get(WaitFlag, out sBuff);
         }
 
-        protected Enum.enCommStatus FPZ_UOrigin()
+        protected enCommStatus FPZ_UOrigin()
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             // Homes the U axis. Success clears the "not homed" state.
@@ -1956,7 +1955,7 @@ namespace TelroNia
             }
             _status = Dev_Send_CMD(_BufSend);
 
-            if (_status == Proc.Enum.enStatus.RS_OK)
+            if (_status == enStatus.RS_OK)
             {
                 LimitFlag = 0;
             }
@@ -1969,20 +1968,20 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_U_ABS(int U_Pulse)
+        protected enCommStatus FPZ_U_ABS(int U_Pulse)
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = string.Format("U {0}\r", U_Pulse);
@@ -1993,7 +1992,7 @@ namespace TelroNia
             }
             _status = Dev_Send_CMD(_BufSend);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -2011,15 +2010,15 @@ namespace TelroNia
         /// status is reported only while the latch is clear, so a send that fails during recovery
         /// does not show a second message.
         /// </summary>
-        protected Enum.enCommStatus FPZ_JobStart()
+        protected enCommStatus FPZ_JobStart()
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = "KS\r";
@@ -2045,16 +2044,16 @@ namespace TelroNia
             }
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_JobEnd(int iBuzzerTime)
+        protected enCommStatus FPZ_JobEnd(int iBuzzerTime)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (iBuzzerTime < 0)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = string.Format("KE {0}\r", iBuzzerTime);
@@ -2078,10 +2077,10 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_JobReset()
+        protected enCommStatus FPZ_JobReset()
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             string _BufSend = "KC\r";
@@ -2100,16 +2099,16 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_BuzzerTime(int iBuzzerTime)
+        protected enCommStatus FPZ_BuzzerTime(int iBuzzerTime)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (iBuzzerTime < 0)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
             string _BufSend = string.Format("BW {0}\r", iBuzzerTime);
@@ -2132,21 +2131,21 @@ namespace TelroNia
         /// Sets digital output 1 or 2 on or off. Like the other job commands, it skips the latch so
         /// that recovery inside FPZ_Error can use it.
         /// </summary>
-        protected Enum.enCommStatus FPZ_DIO(int iNumber, int iCtrl)
+        protected enCommStatus FPZ_DIO(int iNumber, int iCtrl)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
 
             if (iNumber < 1 || iNumber > 2)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
             if (iCtrl < 0 || iCtrl > 1)
             {
-                MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                return Proc.Enum.enCommStatus.COMM_NG;
+                MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                return enCommStatus.COMM_NG;
             }
 
 
@@ -2181,10 +2180,10 @@ namespace TelroNia
         /// <summary>
         /// Only 0 and 1 are sent as "DM".
         /// </summary>
-        protected Enum.enCommStatus FPZ_DownMode(int iCtrl)
+        protected enCommStatus FPZ_DownMode(int iCtrl)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             switch (iCtrl)
             {
@@ -2204,14 +2203,14 @@ namespace TelroNia
                     FPZ_Up_ProcCounter();
                     return _retStatus;
                 default:
-                    MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                    return Proc.Enum.enCommStatus.COMM_NG;
+                    MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                    return enCommStatus.COMM_NG;
             }
         }
-        protected Enum.enCommStatus FPZ_AirOut(int iCtrl)
+        protected enCommStatus FPZ_AirOut(int iCtrl)
         {
-            Enum.enStatus _status = Proc.Enum.enStatus.RS_OK;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status = enStatus.RS_OK;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             switch (iCtrl)
             {
@@ -2231,18 +2230,18 @@ namespace TelroNia
                     FPZ_Up_ProcCounter();
                     return _retStatus;
                 default:
-                    MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.FPZ_ERR_PARAM), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                    return Proc.Enum.enCommStatus.COMM_NG;
+                    MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                    return enCommStatus.COMM_NG;
             }
         }
         /// <summary>
         /// Probes the surface with "NS". The pulse count after " ," in the reply is converted to a
         /// Z height in SurfacePos. A reply without that separator is a status error.
         /// </summary>
-        protected Enum.enCommStatus FPZ_CheckSurface(ref double SurfacePos)
+        protected enCommStatus FPZ_CheckSurface(ref double SurfacePos)
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
             string _BufSend = "NS\r";
             string _BufRev = string.Empty;
             string _COMMA = " ,";
@@ -2250,12 +2249,12 @@ namespace TelroNia
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (IntLockFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (qsbase.LogFlag != 0)
@@ -2264,7 +2263,7 @@ namespace TelroNia
             }
             _status = Dev_Send_CMD(_BufSend);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -2273,7 +2272,7 @@ namespace TelroNia
 
             _status = Dev_Post_CMD(out _BufRev);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -2294,7 +2293,7 @@ namespace TelroNia
             int _point = _BufRev.IndexOf(_COMMA);
             if (_point == -1)
             {
-                _status = Enum.enStatus.RS_ERR_STATUS;
+                _status = enStatus.RS_ERR_STATUS;
                 _retStatus = FPZ_Error(_status);
                 return _retStatus;
             }
@@ -2312,10 +2311,10 @@ namespace TelroNia
         /// Sends an arc to Target around Center. No latch or interlock check is made, and the
         /// position advances by Target even when the send fails.
         /// </summary>
-        protected Enum.enCommStatus FPZ_CircleMove(int cw_ccw, Proc.PointInt Target, Proc.PointInt Center)
+        protected enCommStatus FPZ_CircleMove(int cw_ccw, PointInt Target, PointInt Center)
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             string _BufSend = string.Format("NC {0},{1},{2},{3},{4}\r", cw_ccw, Target.x, Target.y, Center.x, Center.y);
             if (qsbase.LogFlag != 0)
@@ -2339,10 +2338,10 @@ namespace TelroNia
         /// The memory commands: "IT" starts a transfer, "IW" writes a line, "IW EOF" ends it, "IC"
         /// clears memory and "IR" reads. Only the read checks the latch first.
         /// </summary>
-        protected Enum.enCommStatus FPZ_MEM_TOF()
+        protected enCommStatus FPZ_MEM_TOF()
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             string _BufSend = string.Format("IT\r");
             if (qsbase.LogFlag != 0)
@@ -2357,10 +2356,10 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_MEM_Read(out string cData)
+        protected enCommStatus FPZ_MEM_Read(out string cData)
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             string _BufSend = string.Format("IR\r");
             string _BufRev = string.Empty;
@@ -2368,7 +2367,7 @@ namespace TelroNia
 
             if (qsbase.AfterErrFlag == 0 && ErrFlag != 0)
             {
-                return Proc.Enum.enCommStatus.COMM_NG;
+                return enCommStatus.COMM_NG;
             }
 
             if (qsbase.LogFlag != 0)
@@ -2377,14 +2376,14 @@ namespace TelroNia
             }
             _status = Dev_Send_CMD(_BufSend);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
 
             _status = Dev_Post_CMD(out _BufRev);
             _retStatus = FPZ_Error(_status);
-            if (_retStatus != Proc.Enum.enCommStatus.COMM_OK)
+            if (_retStatus != enCommStatus.COMM_OK)
             {
                 return _retStatus;
             }
@@ -2400,10 +2399,10 @@ namespace TelroNia
             cData = _BufRev.TrimStart();
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_MEM_Write(string cData)
+        protected enCommStatus FPZ_MEM_Write(string cData)
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             string _BufSend = string.Format("IW {0}\r", cData);
             if (qsbase.LogFlag != 0)
@@ -2418,10 +2417,10 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_MEM_EOF()
+        protected enCommStatus FPZ_MEM_EOF()
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             string _BufSend = string.Format("IW EOF\r");
             if (qsbase.LogFlag != 0)
@@ -2436,10 +2435,10 @@ namespace TelroNia
 
             return _retStatus;
         }
-        protected Enum.enCommStatus FPZ_MEM_Clear()
+        protected enCommStatus FPZ_MEM_Clear()
         {
-            Enum.enStatus _status;
-            Enum.enCommStatus _retStatus = Proc.Enum.enCommStatus.COMM_OK;
+            enStatus _status;
+            enCommStatus _retStatus = enCommStatus.COMM_OK;
 
             string _BufSend = string.Format("IC\r");
             if (qsbase.LogFlag != 0)
@@ -2505,9 +2504,9 @@ namespace TelroNia
             bool SoftFlag = false;
 
             // 位置決め、スタンダード、SSTのみ
-            if (qsbase.MachinType == enMachinType.FPZ || qsbase.MachinType == enMachinType.FPST || qsbase.MachinType == enMachinType.SPRT
-                || qsbase.MachinType == enMachinType.CAMTP || qsbase.MachinType == enMachinType.DFM300 || qsbase.MachinType == enMachinType.FPTB
-                || qsbase.MachinType == enMachinType.FPAT)
+            if (qsbase.MachinType == Proc.enMachinType.FPZ || qsbase.MachinType == Proc.enMachinType.FPST || qsbase.MachinType == Proc.enMachinType.SPRT
+                || qsbase.MachinType == Proc.enMachinType.CAMTP || qsbase.MachinType == Proc.enMachinType.DFM300 || qsbase.MachinType == Proc.enMachinType.FPTB
+                || qsbase.MachinType == Proc.enMachinType.FPAT)
             {
                 if (qsbase._CameraInfo.OffsetZ > 0)
                 {
@@ -2518,17 +2517,17 @@ namespace TelroNia
                         SoftFlag = ZSoftLimitCheck(_ZPulse);
                         if (SoftFlag == true)
                         {
-                            MessageBox.Show(Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERR_SOFTLIMIT_Z), Msg.qsmsg.Message(Msg.qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
+                            MessageBox.Show(qsmsg.Message(qsmsg.enMsg.ERR_SOFTLIMIT_Z), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                             // Past the soft limit, half of the Z soft limit in pulses is used
                             // instead, as in FPZ_Set_ZPos.
                             _ZPulse = qsbase._SoftLimit.ZPulse / 2;
                         }
-                        FPZ_Set_ZPos(Enum.ZPosition.ZPOS1, _ZPulse);
+                        FPZ_Set_ZPos(ZPosition.ZPOS1, _ZPulse);
                         _setData = 0;
                     }
                     else
                     {
-                        FPZ_Set_ZPos(Enum.ZPosition.ZPOS1, qsbase.ZPulsTbl[1]);
+                        FPZ_Set_ZPos(ZPosition.ZPOS1, qsbase.ZPulsTbl[1]);
                         _setData = 0;
                     }
                 }

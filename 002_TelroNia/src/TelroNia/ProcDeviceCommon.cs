@@ -1548,7 +1548,7 @@ namespace TelroNia
             }
 
             enStatus status = Dev_Send_CMD(strCommand);
-            if (status == enStatus.STATUS_OK)
+            if (status == enStatus.RS_OK)
             {
                 switch (strCommand)
                 {
@@ -1574,7 +1574,7 @@ namespace TelroNia
 
                         // 詳細エラー表示
                         status = Dev_Send_CMD("C\r");
-                        if (status == enStatus.STATUS_OK)
+                        if (status == enStatus.RS_OK)
                         {
                             // 結果を受け取る
                             status = Dev_Get(1, out strResponse);

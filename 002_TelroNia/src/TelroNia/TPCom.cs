@@ -20,6 +20,7 @@ namespace TelroNia
 	/// </summary>
 	public enum enQSFlag
 	{
+		OFF = 0x0,
 		PCNATIV = 0x1,
 		QS_INIT = 0x4,
 		QS_RINKAKU = 0x10,
@@ -104,5 +105,55 @@ namespace TelroNia
 		public ushort nStop;
 
 		public ushort nHandShake;
+	}
+	/// <summary>
+	/// Bits of qsbase.TestFlag (PCNATIV.SYS T_FLAG).
+	/// </summary>
+	internal enum TESTFLAG
+	{
+		TF_SIO = 0x1,
+		TF_NO_COMM = 0x2
+	}
+	/// <summary>
+	/// Bits of qsbase.LogFlag (PCNATIV.SYS LOG).
+	/// </summary>
+	internal enum LOGFLAG
+	{
+		LF_COMM = 0x1,
+		LF_COMM_TIME = 0x2,
+		LF_LIBRARY = 0x4
+	}
+	/// <summary>
+	/// Bits of RsConfig.nHandShake (PCNATIV.SYS HandShake).
+	/// </summary>
+	internal enum enHandShake
+	{
+		HAND_DTR = 0x1,
+		HAND_CTS = 0x2,
+		HAND_XON = 0x4
+	}
+	internal enum enTopBottom
+	{
+		TOP = Proc.PROC_TOP,
+		BOTTOM = Proc.PROC_BOTOM
+	}
+	/// <summary>
+	/// Group numbers, indexes of machincnd.GroupInfo[3].
+	/// </summary>
+	internal enum enTopProc
+	{
+		HOLE = 0,
+		CHIP = 2
+	}
+	/// <summary>
+	/// Offset of an element flag in ProcOder, above the group numbers.
+	/// </summary>
+	internal enum enElemFlag
+	{
+		HOLE = 3
+	}
+	internal enum Lcmd
+	{
+		CIR
 	}
 }

@@ -18,6 +18,10 @@ namespace TelroNia
 		internal const int TEST1 = 2;
 		internal const int TEST2 = 4;
 		internal const int TEST3 = 8;
+		internal enum enTestFlag
+		{
+			enTest2 = TEST2
+		}
 
 		protected const string SPRTFILE = "Proc.sys";
 		protected const string PCINI_FILE_NAME = "PCNATIV.SYS";

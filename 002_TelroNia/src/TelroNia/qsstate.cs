@@ -1,8 +1,5 @@
 using System;
 
-using WelroDex.Trader.OpsStatus;
-using WelroDex.Trader.DataTypes;
-using TelroNia.TdataIf;
 
 namespace TelroNia
 {
