@@ -10,6 +10,10 @@
  *   TIOCGSERIAL/TIOCSSERIAL-> success (Mono uses them only for a non-standard baud rate)
  * Every other call, and every call on other fds, goes to the real ioctl unchanged.
  *
+ * tcflush on a pty slave discards input only: a serial line has sent what was written to it,
+ * while a pty keeps it until the stand-in reads it, so flushing output (the program's
+ * DiscardOutBuffer before Close) would cut the last command short.
+ *
  * Build: gcc -shared -fPIC -O2 -o ptyshim.so stubs/ptyshim.c -ldl
  * Use:   LD_PRELOAD=/path/ptyshim.so mono Program.exe
  */
@@ -23,6 +27,7 @@
 #include <sys/sysmacros.h>
 #include <unistd.h>
 #include <linux/serial.h>
+#include <termios.h>
 
 #define MAX_FD 4096
 
@@ -117,4 +122,18 @@ int ioctl(int fd, unsigned long request, ...)
     default: /* TIOCSSERIAL */
         return 0;
     }
+}
+
+int tcflush(int fd, int queue)
+{
+    static int (*real_tcflush)(int, int);
+
+    if (!real_tcflush)
+        real_tcflush = (int (*)(int, int))dlsym(RTLD_NEXT, "tcflush");
+    if (queue != TCIFLUSH && is_pty_slave(fd)) {
+        if (queue == TCOFLUSH)
+            return 0;
+        queue = TCIFLUSH;
+    }
+    return real_tcflush(fd, queue);
 }

@@ -43,7 +43,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ImagePathBuildsTheLayerListAndRejectsFoldersWithoutLayers()
+        public void ImagePathBuildsTheLayerListAndTheErrorPathsThrow()
         {
             File.WriteAllText(_Folder + "Pause.xml", "<dsFlash75><dtPause><BaseLayer>2</BaseLayer><Interval>2</Interval></dtPause></dsFlash75>");
             Images("10.png", "2.png", "1.png", "3.gif");
@@ -64,6 +64,11 @@ namespace Tests
                 Assert.Equal(new[] { 0.3, 0.3, 0.2, 0.2 }, layers.Select(l => l.IrradiateTime));
                 Assert.Equal(new[] { false, true, false, true }, layers.Select(l => l.Pasuse));
                 Assert.Equal(0.05, api.SliceThickness, 9);
+
+                // Home 0 beyond the manual soft limit of PROC.SYS (x up to 100) is refused.
+                qsbase._HomePosition.home0_ABS.x = 500;
+                ex = Assert.Throws<Exception>(() => api.MoveHome());
+                Assert.Equal(Flash75msg.Message(Flash75msg.enMsg.F75_ERR_SOFTLIMIT), ex.Message);
                 api.FinalizeSystem();
             }
         }
