@@ -134,7 +134,6 @@ namespace TelroNia
 	}
 	internal enum enTopBottom
 	{
-		TOP = Proc.PROC_TOP,
 		BOTTOM = Proc.PROC_BOTOM
 	}
 	/// <summary>
