@@ -32,7 +32,7 @@ display() {
 	Xvfb ":$n" -screen 0 1024x768x24 -screen 1 1024x768x24 +xinerama -nolisten tcp >/dev/null 2>&1 &
 	PIDS="$PIDS $!"
 	export DISPLAY=":$n"
-	while [ ! -e "/tmp/.X11-unix/X$n" ]; do sleep 0.1; done
+	while [ ! -e "/tmp/.X11-unix/X$n" ]; do kill -0 $! || exit 1; sleep 0.1; done
 }
 
 # The controller stand-in, linked as the configured COM port in the folder the program runs in.
@@ -42,7 +42,7 @@ controller() {
 	rm -f "$1/COM$com"
 	python3 "$ROOT/stubs/controller.py" "$1/COM$com" "$2" &
 	PIDS="$PIDS $!"
-	while [ ! -L "$1/COM$com" ]; do sleep 0.1; done
+	while [ ! -L "$1/COM$com" ]; do kill -0 $! || exit 1; sleep 0.1; done
 }
 
 run_mono() {
