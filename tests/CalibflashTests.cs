@@ -59,6 +59,7 @@ namespace Tests
                 form.Disconnect();
                 Assert.False(device.machin_open_check());
                 Assert.Equal(Msg(Flash75msg.enMsg.CALIC_MSG_DISCONNECT), form.lblStatus.Text);
+                Assert.Equal(enStatus.RS_ERR_NOT_OPEN, new RS232CPort().Close());
             });
         }
 

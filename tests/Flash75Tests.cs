@@ -64,11 +64,29 @@ namespace Tests
                 Assert.Equal(new[] { 0.3, 0.3, 0.2, 0.2 }, layers.Select(l => l.IrradiateTime));
                 Assert.Equal(new[] { false, true, false, true }, layers.Select(l => l.Pasuse));
                 Assert.Equal(0.05, api.SliceThickness, 9);
+                // 4 layers of 64 lit dots of 0.05 mm, 0.05 mm thick: 0.032 mm³ = 0.000032 cm³.
+                foreach (LayerInfo layer in layers) layer.Pixel = 64;
+                Assert.Equal(0.000032, api.ModelingInfo.GetVolumeOfModel(), 9);
+
+                // Settings read again over the kept list replace the earlier pauses and groups.
+                File.WriteAllText(_Folder + "Pause.xml", "<dsFlash75></dsFlash75>");
+                Ini.WriteIniFile(_Folder + "prm.cfg", "Param", "OperateUsed_1", "0");
+                Assert.True(api.ModelingInfo.GetSettings(false));
+                Assert.Equal(new[] { 0.2, 0.2, 0.2, 0.2 }, layers.Select(l => l.IrradiateTime));
+                Assert.Equal(new[] { false, false, false, false }, layers.Select(l => l.Pasuse));
 
                 // Home 0 beyond the manual soft limit of PROC.SYS (x up to 100) is refused.
                 qsbase._HomePosition.home0_ABS.x = 500;
                 ex = Assert.Throws<Exception>(() => api.MoveHome());
                 Assert.Equal(Flash75msg.Message(Flash75msg.enMsg.F75_ERR_SOFTLIMIT), ex.Message);
+
+                // A new origin whose P2 falls outside the soft limit is refused and leaves home 1.
+                PointDbl home1 = qsbase._HomePosition.home1_ABS;
+                qsbase._HomePosition.home3_ABS.x = 1000;
+                qsbase._ProcStatus.cur_pos = new PointDbl(5, -5);
+                ex = Assert.Throws<Exception>(() => api.SetZ0());
+                Assert.Equal(Flash75msg.Message(Flash75msg.enMsg.F75_ERR_SOFTLIMIT), ex.Message);
+                Assert.Equal(home1, qsbase._HomePosition.home1_ABS);
                 api.FinalizeSystem();
             }
         }
@@ -87,12 +105,15 @@ namespace Tests
                 Assert.Equal(3, api.CurrentLayer);
 
                 Assert.True(api.MoveHome());
+                // Home 1 (P1ABS, 25;-10) is where MoveHome1 goes, whatever home 0 is.
+                qsbase._HomePosition.home0_ABS = new PointDbl(50, -20);
+                Assert.True(api.MoveHome1());
                 Assert.True(api.IsConnectCable());
                 Assert.False(api.IsEmergencyStop());
                 api.FinalizeSystem();
             }
 
-            // The stand-in's position is home 0 of PROC.SYS (25;-10 at 0.005 mm a pulse).
+            // The stand-in's position is home 1 = home 0 of PROC.SYS (25;-10 at 0.005 mm a pulse).
             ProcDevice device = new ProcDevice();
             Assert.Equal(enCommStatus.COMM_OK, device.machin_open());
             string reply;

@@ -14,12 +14,14 @@ namespace Tests
             Directory.CreateDirectory(dir);
             try
             {
-                string old = Path.Combine(dir, "F75Key2000010101.log");
+                string old = Path.Combine(dir, "F75Key2000010101.log"), other = Path.Combine(dir, "F75KeyNotADate1.log");
                 File.WriteAllText(old, "old");
+                File.WriteAllText(other, "other");
                 LogFile log = new LogFile();
                 log.Initilize("F75", "Key", dir);
                 log.KillLog(30);
                 Assert.False(File.Exists(old));
+                Assert.True(File.Exists(other));
 
                 log.WriteLog(LogFile.enLogLevel.Warning, "kept {0}", 1);
                 log.WriteLog(LogFile.enLogLevel.Information, "dropped");

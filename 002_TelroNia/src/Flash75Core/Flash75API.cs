@@ -437,8 +437,8 @@ namespace Flash75Core
                 //// ソフトリミットチェック
                 if (qsbase._SoftLimit.Enable)
                 {
-                    // The point checked here is home0_ABS; the move below also adds home1_pos.
-                    iSoftLimit = qsbase.ManualSoftLimitCheck(qsbase._HomePosition.home0_ABS);
+                    // The point checked is the one the move below goes to: home1_ABS plus home1_pos.
+                    iSoftLimit = qsbase.ManualSoftLimitCheck(qsbase._HomePosition.home1_ABS + qsbase._HomePosition.home1_pos);
                     if (iSoftLimit != 0)
                     {
                         throw new Exception(Flash75msg.Message(Flash75msg.enMsg.F75_ERR_SOFTLIMIT));
@@ -455,7 +455,7 @@ namespace Flash75Core
 
                 this._ProcDevice.move_speed(this._ModelingInfo.MoveSpeed);
 
-                this._ProcDevice.line_move_ABS(qsbase._HomePosition.home0_ABS, qsbase._HomePosition.home1_pos, ref qsbase._ProcStatus.cur_pos);
+                this._ProcDevice.line_move_ABS(qsbase._HomePosition.home1_ABS, qsbase._HomePosition.home1_pos, ref qsbase._ProcStatus.cur_pos);
                 this._ProcDevice.Wait_PEND();
             }
             finally
@@ -657,16 +657,10 @@ namespace Flash75Core
             iRtn = qsbase.SoftLimitCheck(p2ABS);
             if (iRtn != 0)
             {
-                // Rollback path. cur_pos is set to -org1pos + 2×correction, and FPdlgsetorg then
-                // shifts home1_ABS by cur_pos minus correction. With a (0,0) correction,
-                // home1_ABS.x = 100 and org1pos.x = 20 become 80. cur_pos is then restored and the
-                // soft-limit error is thrown.
-                qsbase._ProcStatus.cur_pos.x = (org1pos.x * -1.0) + (2 * this._CameraCorrection.x);
-                qsbase._ProcStatus.cur_pos.y = (org1pos.y * -1.0) + (2 * this._CameraCorrection.y);
-
+                // Rollback path. Only the origin has changed so far, so it is restored; home1 is
+                // left as it is. cur_pos is restored and the soft-limit error is thrown.
                 qsbase._HomePosition.home_Org_ABS.x = org_ABS.x;
                 qsbase._HomePosition.home_Org_ABS.y = org_ABS.y;
-                this.FPdlgsetorg();
 
                 qsbase._ProcStatus.cur_pos.x = org1pos.x;
                 qsbase._ProcStatus.cur_pos.y = org1pos.y;
@@ -922,8 +916,9 @@ namespace Flash75Core
                 this.BeginModeling(this, new BeginModelingEventArgs());
             }
 
-            // _StopMsg is created here and in ResumeModeling. PauseModeling dereferences it, so it
-            // must not be called before one of these has run.
+            // _StopMsg is created here and in ResumeModeling, the earlier one disposed.
+            // PauseModeling dereferences it, so it must not be called before one of these has run.
+            if (this._StopMsg != null) this._StopMsg.Dispose();
             this._StopMsg = new frmPause();
             this._StopMsg.Hide();
             this._ModelingInfo.StopFlag = false;
@@ -947,16 +942,12 @@ namespace Flash75Core
                 }
 
                 iResult = this._Modeler.DisplayOfLayer(false);
-                // Result 1 returns at once. EndModeling is not raised, and DisplayOff, spindle off
-                // and machin_close are all skipped.
+                // Result 1 (a stop during the move) ends the run as a pause does: the display and
+                // spindle go off, the connection is closed and false is returned.
                 if (iResult == 1)
                 {
-                    if (this._ModelingInfo.StopFlag == true)
-                    {
-                        this._StopMsg.Hide();
-                        this._ModelingInfo.StopFlag = false;
-                    }
-                    return false;
+                    this._ModelingInfo.StopFlag = true;
+                    break;
                 }
                 // Any other nonzero result leaves the loop with StopFlag false, so the job ends as
                 // if complete: the stage goes to home0 and true is returned.
@@ -1113,6 +1104,7 @@ namespace Flash75Core
                 this.BeginModeling(this, new BeginModelingEventArgs());
             }
 
+            if (this._StopMsg != null) this._StopMsg.Dispose();
             this._StopMsg = new frmPause();
             this._StopMsg.Hide();
             this._ModelingInfo.StopFlag = false;
@@ -1132,17 +1124,12 @@ namespace Flash75Core
                     this.LayerIrradiation(this, new LayerIrradiationEventArgs());
                 }
 
-                // Same result handling as Modeling. Result 1 returns without display off, spindle
-                // off or close.
+                // Same result handling as Modeling. Result 1 ends the run as a pause does.
                 iResult = this._Modeler.DisplayOfLayer(false);
                 if (iResult == 1)
                 {
-                    if (this._ModelingInfo.StopFlag == true)
-                    {
-                        this._StopMsg.Hide();
-                        this._ModelingInfo.StopFlag = false;
-                    }
-                    return false;
+                    this._ModelingInfo.StopFlag = true;
+                    break;
                 }
                 if (iResult != 0)
                 {

@@ -118,9 +118,9 @@ namespace Flash75Core
 			// Settings are in seconds, so 1.5 becomes 1500 ms. The fraction below a millisecond is
 			// truncated.
 			this.Sleep((int)(this._ModelingInfo.Irr_Before * 1000d));
-			// CurLayer is 1-based, so layer 1 reads LayerList[0].
+			// CurLayer is 1-based, so layer 1 reads LayerList[0]; a layer past the list shows nothing.
 			int layerIndex = this._ModelingInfo.CurLayer - 1;
-			bool isDisplayed = this._frmProjector.DispImage(this._ModelingInfo.ModelFolderPath + "\\" + this._ModelingInfo.LayerList[layerIndex].ImageFileName);
+			bool isDisplayed = layerIndex < this._ModelingInfo.LayerList.Count && this._frmProjector.DispImage(this._ModelingInfo.ModelFolderPath + "\\" + this._ModelingInfo.LayerList[layerIndex].ImageFileName);
 			if (!DisplayOnly)
 			{
 				if (isDisplayed && this._ModelingInfo.CurLayer <= this._ModelingInfo.TotalLayer)

@@ -203,7 +203,7 @@ namespace Flash75Core
             }
             catch (System.Exception)
             {
-
+                return false;
             }
             return true;
         }
@@ -398,9 +398,13 @@ namespace Flash75Core
 
             // For each layer only the first pause row whose BaseLayer has been reached is used.
             // With BaseLayer 10 and Interval 5, layers 10, 15, 20 and so on pause; with Interval 0
-            // only layer 10 pauses.
+            // only layer 10 pauses. A kept layer list starts again from the base values too.
             for (Int32 i = 0; i < _LayerList.Count(); i++)
             {
+                _LayerList[i].IrradiateTime = irr;
+                _LayerList[i].WaitTime = wait;
+                _LayerList[i].IrradiateCount = 1;
+                _LayerList[i].Pasuse = false;
                 foreach (dsFlash75.dtPauseRow rw in pause)
                 {
                     if (i + 1 >= rw.BaseLayer)
@@ -567,9 +571,9 @@ namespace Flash75Core
         public double GetVolumeOfLayer(int iLayer)
         {
             double area = GetAreaOfLayer(iLayer);
-            // Area in mm² times Thick in mm, divided by 10.0. For 1 mm² at 0.05 mm, the result is
-            // 0.005.
-            double volume = (area * Thick) / 10.0;
+            // Area in mm² times Thick in mm gives mm³, divided by 1000 for cm³. For 1 mm² at
+            // 0.05 mm, the result is 0.00005.
+            double volume = (area * Thick) / 1000.0;
             return volume;
         }
 

@@ -158,23 +158,11 @@ namespace TelroNia
             double endAngle = Math.Atan2((EndPos.y - center.y), (EndPos.x - center.x));
             double angleS2M = midAngle - startAngle;
             double angleS2E = endAngle - startAngle;
-            // cw starts at 0 and is set to 1 only when both angle differences are zero or negative
-            // and the mid point lies further round than the end point.
-            if (angleS2M > 0)
-            {
-                if (angleS2E > 0)
-                {
-                    if (angleS2M < angleS2E) cw = 0;
-                }
-                else { cw = 0; }
-            }
-            else
-            {
-                if (angleS2E <= 0)
-                {
-                    if (angleS2M < angleS2E) cw = 1;
-                }
-            }
+            // Both differences are taken counterclockwise from the start, 0 to 360 degrees; the arc
+            // is counterclockwise (cw 0) when it meets the mid point before the end point.
+            if (angleS2M < 0) angleS2M += 2 * PAI;
+            if (angleS2E < 0) angleS2E += 2 * PAI;
+            cw = (angleS2M < angleS2E) ? 0 : 1;
 
             Deg[0] = startAngle * 180 / PAI;
             Deg[1] = endAngle * 180 / PAI;

@@ -36,13 +36,13 @@ namespace TelroNia
         }
 
         /// <summary>
-        /// Only x and y are parsed from comma-separated text, so z stays 0 after clear. Unparsable
+        /// Only x and y are parsed from ';'-separated text, so z stays 0 after clear. Unparsable
         /// fields become 0, and the result is true when at least two fields exist.
         /// </summary>
         public bool set(string points)
         {
             clear();
-            string[] stValue = points.Split(',');
+            string[] stValue = points.Split(';');
             if (1 <= stValue.Length && !double.TryParse(stValue[0],
                 NumberStyles.Float, CultureInfo.GetCultureInfo("ja-JP"), out x))
                 x = 0.0;
@@ -53,8 +53,7 @@ namespace TelroNia
         }
 
         /// <summary>
-        /// The default format joins fields with ';' while set(string) splits on ',', so default
-        /// output does not read back through set.
+        /// The default format joins fields with ';', as set(string) splits them.
         /// </summary>
         public string ToValueString(string format = "{0:0.000000};{1:0.000000};{2:0.000000}")
         {
@@ -66,12 +65,9 @@ namespace TelroNia
         {
             return new Point3DDbl(pnt1.x + pnt2.x, pnt1.y + pnt2.y, pnt1.z + pnt2.z);
         }
-        /// <summary>
-        /// Returns pnt2 minus pnt1, the reverse order of the operands as written.
-        /// </summary>
         public static Point3DDbl operator -(Point3DDbl pnt1, Point3DDbl pnt2)
         {
-            return new Point3DDbl(pnt2.x - pnt1.x, pnt2.y - pnt1.y, pnt2.z - pnt1.z);
+            return new Point3DDbl(pnt1.x - pnt2.x, pnt1.y - pnt2.y, pnt1.z - pnt2.z);
         }
     }
 
@@ -273,13 +269,12 @@ namespace TelroNia
         }
 
         /// <summary>
-        /// Expects min.x, min.y, max.x, max.y separated by commas; the default ToValueString output
-        /// uses ';' and parses as a single field.
+        /// Expects min.x, min.y, max.x, max.y separated by ';', as ToValueString writes them.
         /// </summary>
         public bool set(string minmax)
         {
             clear();
-            string[] stValue = minmax.Split(',');
+            string[] stValue = minmax.Split(';');
             if (1 <= stValue.Length && !double.TryParse(stValue[0],
                 NumberStyles.Float, CultureInfo.GetCultureInfo("ja-JP"), out min.x))
                 min.x = 0.0;

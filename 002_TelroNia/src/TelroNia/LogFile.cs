@@ -156,12 +156,10 @@ namespace TelroNia
                    && string.Compare(file.Name.Substring(0, _FilePrefix.Length), _FilePrefix) == 0
                    && string.Compare(file.Name.Substring(file.Name.Length - 4, 4).ToUpper(), ".LOG")==0)
                 {
-                    // The eight characters after the prefix must be digits, otherwise Convert
-                    // throws and the loop stops.
-                    iFileDate = Convert.ToInt32(file.Name.Substring(_FilePrefix.Length, 8));
+                    // A file whose eight characters after the prefix are not a number is kept.
                     // Files dated strictly before the cut-off are deleted; the cut-off day itself
                     // is kept.
-                    if (iFileDate < iOlderFilesDate)
+                    if (Int32.TryParse(file.Name.Substring(_FilePrefix.Length, 8), out iFileDate) && iFileDate < iOlderFilesDate)
                     {
                         file.Delete();
                     }

@@ -417,6 +417,10 @@ namespace TelroNia
 
 				wkDeviceType = qsbase._ProcSetting.DeviceType;
 				wkBaudRate = qsbase._ProcSetting.RsSetting.nBaudRate;
+				wkDataLen = qsbase._ProcSetting.RsSetting.nDataLen;
+				wkParity = qsbase._ProcSetting.RsSetting.nParity;
+				wkStop = qsbase._ProcSetting.RsSetting.nStop;
+				wkHandShake = qsbase._ProcSetting.RsSetting.nHandShake;
 
 				Ini.WriteIniFile(pc_file_name, "PCSection", "DEVICE", wkDeviceType.ToString());
 				Ini.WriteIniFile(pc_file_name, "PCSection", "DEVPATERN", wkDevPatern.ToString());
@@ -729,9 +733,8 @@ namespace TelroNia
 				else qsbase.CirBufferLimit = wkCirBufferLimit;
 
 				qsbase.CutManage = wkCutManage;
-				// wkPostName[0] throws if the name is empty. The catch at the end of this method
-				// swallows that, and every assignment after this line is skipped.
-				if (wkPostName[0] != 0) qsbase.PostName = wkPostName;
+				// An empty name keeps the current one.
+				if (wkPostName.Length > 0 && wkPostName[0] != 0) qsbase.PostName = wkPostName;
 				wkPostPath = "";
 				if ((wkPostPath.Trim()).Length <= 0)
 				{
@@ -1470,12 +1473,13 @@ namespace TelroNia
 			{
 				work = pmachincnd;
 				// Step is forced to 7, so XY resolution always comes from table entry 7, which is
-				// overwritten right below with XYResolt, even when that value is 0.
+				// overwritten right below with XYResolt; without that key the current XY resolution
+				// is kept.
 				work.step = 7;
 				wkZResolt = Ini.GetIniFile(ini_file_name, "ProcSection", "ZResolt", 0d);
 				qsbase.CirCommand = Ini.GetIniFile(ini_file_name, "ProcSection", "CirCommand", qsbase.CirCommand);
 				pmachincnd = work;
-				wkXYResolt = Ini.GetIniFile(ini_file_name, "ProcSection", "XYResolt", 0.0);
+				wkXYResolt = Ini.GetIniFile(ini_file_name, "ProcSection", "XYResolt", qsbase.stp_resolution.x);
 				// 起動時に読み込まれた値を最優先する
 				qsbase.resolt_tbl[7] = wkXYResolt;
 				qsbase.stp_resolution.x = qsbase.resolt_tbl[work.step];

@@ -576,7 +576,7 @@ namespace TelroNia
 					// (SetFlag 1). Each pass then sets ZPOS2 one step deeper and drills once. On
 					// the pass that reports no more steps, ZPOS1 is restored from ZPulsTbl[1]
 					// before that final drill. The drill therefore runs once per pass, including
-					// the last, and only the last pass's status is returned.
+					// the last; a pass that fails ends the loop and its status is returned.
 					while (DRF)
 					{
 						i++;
@@ -589,6 +589,10 @@ namespace TelroNia
 						}
 
 						result = _ProcDevice.fpz_proc_doril();
+						if (result != enCommStatus.COMM_OK)
+						{
+							return result;
+						}
 					}
 					break;
 				case Proc.enMachinType.FPZSOLDER:
@@ -893,9 +897,9 @@ namespace TelroNia
 				case Proc.enMachinType.FPTB:
 				case Proc.enMachinType.FPAT:
 					result = _ProcDevice.fpz_Org_Return();
-					// After homing, the code waits until the motion ends before returning. The
-					// PEND result is discarded, and the homing command's status is returned.
-					Wait_PEND();
+					// After homing, the code waits until the motion ends before returning; an error
+					// of the homing command or of the wait is returned.
+					if (result == enCommStatus.COMM_OK) result = Wait_PEND();
 					break;
 				case Proc.enMachinType.FPZSOLDER:
 					break;

@@ -58,6 +58,8 @@ namespace TelroNia
         private static int IntLockFlag = 0;
         private static int iProcCntFlag = 0;
         private static int ErrFlag = 0;
+        // Set while FPZ_Error's recovery homing runs, so a homing that fails is not sent again.
+        private static int OriginFlag = 0;
 
         public const int FPZ_CLOSE = 0;
         public const int FPZ_MOVE = 2;
@@ -1214,8 +1216,13 @@ namespace TelroNia
                     _msgMode = qsmsg.enMsg.FPZ_ERR_SENSOR;
                     _retStatus = enCommStatus.COMM_NG;
                     // Homing runs from inside error handling. Its send goes back through this
-                    // method when it fails.
-                    FPZ_XYOrigin(3);
+                    // method when it fails, and is then not repeated.
+                    if (OriginFlag == 0)
+                    {
+                        OriginFlag = 1;
+                        FPZ_XYOrigin(3);
+                        OriginFlag = 0;
+                    }
                     qsbase._ProcStatus.cur_up_down = ZPosition.ZPOS0;
                     break;
                 case enStatus.RS_ERR_DATA:
@@ -1232,7 +1239,12 @@ namespace TelroNia
                     // illegal replies are reported as "not homed".
                     LimitFlag = 1;
                     _retStatus = enCommStatus.COMM_NG;
-                    FPZ_XYOrigin(3);
+                    if (OriginFlag == 0)
+                    {
+                        OriginFlag = 1;
+                        FPZ_XYOrigin(3);
+                        OriginFlag = 0;
+                    }
                     qsbase._ProcStatus.cur_up_down = ZPosition.ZPOS0;
                     break;
                 case enStatus.RS_ERR_ILLEGAL:
@@ -1321,15 +1333,15 @@ namespace TelroNia
                     TelroNia.Cam.LogWriteLine(_BufLog);
                 }
                 MessageBox.Show(qsmsg.Message(_msgMode), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
-                // After this alarm the spindle is switched off and the latch is cleared, so work
+                // After this alarm the latch is cleared and the spindle is switched off, so work
                 // can continue without reopening.
                 if (_msgMode == qsmsg.enMsg.FPZ_ERR_ARAM)
                 {
-                    FPZ_ROnOff(Spindle.OFF);
-                    qsbase._ProcStatus.cur_spdl = Spindle.OFF;
-
                     // Error クリア
                     ErrFlag = 0;
+
+                    FPZ_ROnOff(Spindle.OFF);
+                    qsbase._ProcStatus.cur_spdl = Spindle.OFF;
                 }
 
                 if (_msgMode == qsmsg.enMsg.FPZ_ERR_SENSOR)
@@ -2280,7 +2292,7 @@ namespace TelroNia
             // テスト時
             if ((qsbase.TestFlag & 0x2) != 0)
             {
-                _BufRev = "CZ 25000\r";
+                _BufRev = "CZ ,25000\r";
             }
 
             string _msg;
@@ -2331,6 +2343,9 @@ namespace TelroNia
 
             qsbase._ProcStatus.cur_pulse.x = Target.x + qsbase._ProcStatus.cur_pulse.x;
             qsbase._ProcStatus.cur_pulse.y = Target.y + qsbase._ProcStatus.cur_pulse.y;
+            // The arc is sent uncorrected, so the corrected position moves by the same step.
+            qsbase._ProcStatus.cur_CorPul.x = Target.x + qsbase._ProcStatus.cur_CorPul.x;
+            qsbase._ProcStatus.cur_CorPul.y = Target.y + qsbase._ProcStatus.cur_CorPul.y;
 
             return _retStatus;
         }

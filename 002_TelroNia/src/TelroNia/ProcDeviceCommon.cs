@@ -115,9 +115,9 @@ namespace TelroNia
                             {
                                 switch (qsbase.MachinType)
                                 {
-                                    case Proc.enMachinType.FPTB16: strTmp = "Type=16"; break;
-                                    case Proc.enMachinType.FPTB: strTmp = "Type=18"; break;
-                                    default: strTmp = "Type=20"; break;
+                                    case Proc.enMachinType.FPTB16: strTmp = "Type=16\r"; break;
+                                    case Proc.enMachinType.FPTB: strTmp = "Type=18\r"; break;
+                                    default: strTmp = "Type=20\r"; break;
                                 }
                             }
                             strTmp1 = strTmp;
@@ -1065,9 +1065,10 @@ namespace TelroNia
                 Cam.LogWriteLine("fpz_move_ABS" + string.Format("workpos x:{0} y:{1}", tpos.x, tpos.y));
 
                 // Negative absolute machine coordinates are not sent. A limit message is shown
-                // instead.
+                // instead and COMM_NG is returned.
                 if (tpos.x < 0 || tpos.y < 0)
                 {
+                    status = enCommStatus.COMM_NG;
                     fpz_limit_err(status);
                 }
                 else

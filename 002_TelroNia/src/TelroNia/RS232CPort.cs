@@ -210,8 +210,6 @@ namespace TelroNia
                     _Serialport.Parity = System.IO.Ports.Parity.Even;
                     break;
             }
-            _Serialport.DataBits = 8;
-            _Serialport.Parity = System.IO.Ports.Parity.None;
 
             _Serialport.StopBits = System.IO.Ports.StopBits.One;
             switch (qsbase._ProcSetting.RsSetting.nStop)
@@ -357,7 +355,7 @@ namespace TelroNia
                 return enStatus.RS_OK;
             }
 
-            if (_Serialport.IsOpen != true)
+            if (_Serialport == null || _Serialport.IsOpen != true)
             {
                 return enStatus.RS_ERR_NOT_OPEN;
             }
@@ -476,8 +474,8 @@ namespace TelroNia
             }
 
             // Phase 2: poll the input for flow-control characters. After an XOFF, XONFlag stays
-            // true and the loop keeps polling until an XON arrives. A plain read timeout only ends
-            // the loop while no XOFF is pending.
+            // true and the loop keeps polling until an XON arrives or the emergency stop is seen.
+            // A plain read timeout only ends the loop while no XOFF is pending.
             while (true)
             {
                 // RsGet(0) also consumes any ordinary reply character waiting in the buffer. A
@@ -488,7 +486,7 @@ namespace TelroNia
                 {
                     break;
                 }
-                else if (status == enStatus.RS_XOFF)
+                else if (status == enStatus.RS_XOFF || status == enStatus.RS_OK)
                 {
                     XONFlag = true;
                     if (IsEmergencyStop())
@@ -683,8 +681,9 @@ namespace TelroNia
                         int timeoutCount = 0;
                         // The data line ends at '\r', which is kept in cmdBuf; the leading code
                         // character is not. After five consecutive read timeouts (about 5 ms at
-                        // the 1 ms read timeout), the partial line is returned with RS_OK.
-                        while (flg == true && timeoutCount < 5)
+                        // the 1 ms read timeout) at 9600 baud or more, and proportionally more
+                        // below (80 at 600 baud), the partial line is returned with RS_OK.
+                        while (flg == true && timeoutCount < 5 * Math.Max(1, 9600 / _Serialport.BaudRate))
                         {
                             if (IsEmergencyStop())
                             {
@@ -1005,8 +1004,7 @@ namespace TelroNia
                     case 'I':
                         status = enStatus.RS_ERR_ILLEGAL;
                         // An 'I' reply is followed by an error-information line. Post_ErrInfo
-                        // reads that line and logs it only when LF_COMM logging is on; otherwise
-                        // the line stays in the input buffer.
+                        // reads that line and logs it only when LF_COMM logging is on.
                         Post_ErrInfo();
                         break;
                     case 'L':
@@ -1069,11 +1067,6 @@ namespace TelroNia
 
         public enStatus Post_ErrInfo()
         {
-            // The error-information line is read only when LF_COMM logging is on.
-            if ((qsbase.LogFlag & (int)LOGFLAG.LF_COMM) != (int)LOGFLAG.LF_COMM)
-            {
-                return enStatus.RS_OK;
-            }
             bool flg;
             string szMsg = string.Empty;
 
@@ -1110,8 +1103,13 @@ namespace TelroNia
                 }
             }
 
-            string buf = string.Format("Receive Data({0})", szMsg);
-            Cam.LogWriteLine(buf);
+            // The error-information line is always read, so it does not stay in the input, and
+            // logged only when LF_COMM logging is on.
+            if ((qsbase.LogFlag & (int)LOGFLAG.LF_COMM) == (int)LOGFLAG.LF_COMM)
+            {
+                string buf = string.Format("Receive Data({0})", szMsg);
+                Cam.LogWriteLine(buf);
+            }
             return enStatus.RS_OK;
         }
     }

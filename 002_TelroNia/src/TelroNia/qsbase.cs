@@ -740,22 +740,22 @@ namespace TelroNia
 		/// </summary>
 		protected void CalCorPnt(PointDbl SrcPnt, out PointDbl DstPnt)
 		{
-			PointDbl rotPnt;
+			PointDbl shearPnt;
 
-			// Rotation about home1 comes first and the shear second. CalSetCorArg derives
+			// The shear comes first and the rotation about home1 second. CalSetCorArg derives
 			// CorrectDeg from an already-sheared P2, so swapping these two steps would no longer
 			// match how the angle was solved.
-			Cal.ca_rvpnt(_HomePosition.home1_pos, SrcPnt, out rotPnt, CorrectDeg);
 			if (CrossMethod == 0)
 			{
-				DstPnt.x = rotPnt.x + rotPnt.y * Cal.cosd(CorrectCross);
-				DstPnt.y = rotPnt.y * Cal.sind(CorrectCross);
+				shearPnt.x = SrcPnt.x + SrcPnt.y * Cal.cosd(CorrectCross);
+				shearPnt.y = SrcPnt.y * Cal.sind(CorrectCross);
 			}
 			else
 			{
-				DstPnt.x = rotPnt.x * Cal.cosd(90.0 - CorrectCross);
-				DstPnt.y = rotPnt.y + rotPnt.x * Cal.sind(90.0 - CorrectCross);
+				shearPnt.x = SrcPnt.x * Cal.cosd(90.0 - CorrectCross);
+				shearPnt.y = SrcPnt.y + SrcPnt.x * Cal.sind(90.0 - CorrectCross);
 			}
+			Cal.ca_rvpnt(_HomePosition.home1_pos, shearPnt, out DstPnt, CorrectDeg);
 		}
 
         /// <summary>
