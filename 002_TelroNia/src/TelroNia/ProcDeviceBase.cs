@@ -1217,12 +1217,7 @@ namespace TelroNia
                     _retStatus = enCommStatus.COMM_NG;
                     // Homing runs from inside error handling. Its send goes back through this
                     // method when it fails, and is then not repeated.
-                    if (OriginFlag == 0)
-                    {
-                        OriginFlag = 1;
-                        FPZ_XYOrigin(3);
-                        OriginFlag = 0;
-                    }
+                    FPZ_RecoveryOrigin();
                     qsbase._ProcStatus.cur_up_down = ZPosition.ZPOS0;
                     break;
                 case enStatus.RS_ERR_DATA:
@@ -1239,12 +1234,7 @@ namespace TelroNia
                     // illegal replies are reported as "not homed".
                     LimitFlag = 1;
                     _retStatus = enCommStatus.COMM_NG;
-                    if (OriginFlag == 0)
-                    {
-                        OriginFlag = 1;
-                        FPZ_XYOrigin(3);
-                        OriginFlag = 0;
-                    }
+                    FPZ_RecoveryOrigin();
                     qsbase._ProcStatus.cur_up_down = ZPosition.ZPOS0;
                     break;
                 case enStatus.RS_ERR_ILLEGAL:
@@ -1382,6 +1372,17 @@ namespace TelroNia
                 ErrFlag = 0;
             }
             return _retStatus;
+        }
+        /// <summary>
+        /// FPZ_Error's recovery homing. A homing that fails comes back through FPZ_Error and is
+        /// then not sent again.
+        /// </summary>
+        private void FPZ_RecoveryOrigin()
+        {
+            if (OriginFlag != 0) return;
+            OriginFlag = 1;
+            FPZ_XYOrigin(3);
+            OriginFlag = 0;
         }
         /// <summary>
         /// Controls move buffering. Flag -1 aborts and drops buffered moves. Flag 1 starts a fresh
