@@ -21,7 +21,7 @@ namespace TerminalProRes
 				{
 					// Runs only when the first lookup throws; GetString returns null for a missing
 					// key, and that null is returned unchanged.
-					return rm.GetString(msgid, CultureInfo.GetCultureInfo("en-Us"));
+					return rm.GetString(msgid, CultureInfo.GetCultureInfo("en-US"));
 				}
 				catch (System.Exception ex)
 				{
