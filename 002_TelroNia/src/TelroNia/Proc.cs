@@ -1102,7 +1102,7 @@ namespace TelroNia
 
 				// Reads 31 ATC positions, ATCNO00 to ATCNO30. ATCTable must have at least 31
 				// entries.
-				for (wkCnt = 0; wkCnt <= 30; wkCnt++)
+				for (wkCnt = 0; wkCnt <= qsbase.ATC_MAX; wkCnt++)
 				{
 					qsbase.ATCTable[wkCnt].set(Ini.GetIniFile(ini_file_name, "ATCPOSINF", "ATCNO" + wkCnt.ToString("00"), ""));
 				}
@@ -1572,7 +1572,7 @@ namespace TelroNia
 				qsbase.DmyATC = Ini.GetIniFile(ini_file_name, "ProcSection", "DmyATC", wkDmyATC);
 				// ATC slots 0 to 30 are read here from ProcSection, but qsSetMachinInfo and
 				// qsGetProcInfo use the ATCPOSINF section for the same keys.
-				for (int wkCnt = 0; wkCnt <= 30; wkCnt++)
+				for (int wkCnt = 0; wkCnt <= qsbase.ATC_MAX; wkCnt++)
 				{
 					qsbase.ATCTable[wkCnt].set(Ini.GetIniFile(ini_file_name, "ProcSection", "ATCNO" + wkCnt.ToString("00"), ""));
 				}
@@ -1628,7 +1628,7 @@ namespace TelroNia
 				Ini.WriteIniFile(ini_file_name, "ProcSection", "SPEEDLIMIT", qsbase._ProcSpecification.SpeedMinMax.ToValueString("{0:0.000000};{1:0.000000}"));
 				Ini.WriteIniFile(ini_file_name, "ProcSection", "CurATC", qsbase._ProcStatus.CurrentATC.ToString());
 				Ini.WriteIniFile(ini_file_name, "ProcSection", "DmyATC", qsbase.DmyATC.ToString());
-				for (int wkCnt = 0; wkCnt <= 30; wkCnt++)
+				for (int wkCnt = 0; wkCnt <= qsbase.ATC_MAX; wkCnt++)
 				{
 					// ATC positions are written to ATCPOSINF, which is the section qsGetProcInfo
 					// reads.

@@ -1181,7 +1181,7 @@ namespace TelroNia
 
 			// Job signals are exchanged only for option numbers 101 and 102. For any other option
 			// these job methods do nothing and return COMM_OK.
-			if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
+			if (qsbase.OptionNo == Proc.SPRTDENSO || qsbase.OptionNo == Proc.FPSTDENKA)
 			{
 
 				//ﾌﾟﾛｰﾌﾞ用
@@ -1242,7 +1242,7 @@ namespace TelroNia
 
 			enCommStatus result = enCommStatus.COMM_OK;
 
-			if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
+			if (qsbase.OptionNo == Proc.SPRTDENSO || qsbase.OptionNo == Proc.FPSTDENKA)
 			{
 				//JOB開始用パレットボタンLEDをつきぱなしにする
 				result = _ProcDevice.fpz_DIO_Ctrl(1, 1);
@@ -1280,7 +1280,7 @@ namespace TelroNia
 
 			enCommStatus result = enCommStatus.COMM_OK;
 
-			if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
+			if (qsbase.OptionNo == Proc.SPRTDENSO || qsbase.OptionNo == Proc.FPSTDENKA)
 			{
 				// JOB開始用パレットボタンLEDをつきぱなしにする
 				result = _ProcDevice.fpz_DIO_Ctrl(1, 1);
@@ -1319,7 +1319,7 @@ namespace TelroNia
 		{
 			enCommStatus result = enCommStatus.COMM_OK;
 
-			if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
+			if (qsbase.OptionNo == Proc.SPRTDENSO || qsbase.OptionNo == Proc.FPSTDENKA)
 			{
 				result = _ProcDevice.fpz_Buzzer_Time(iBuzzerTime);
 			}
@@ -1338,7 +1338,7 @@ namespace TelroNia
 		{
 			enCommStatus result = enCommStatus.COMM_OK;
 
-			if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
+			if (qsbase.OptionNo == Proc.SPRTDENSO || qsbase.OptionNo == Proc.FPSTDENKA)
 			{
 				result = _ProcDevice.fpz_DIO_Ctrl(iNumber, iCtrl);
 			}

@@ -218,7 +218,7 @@ namespace TelroNia
             }
 
             // Only slots 1 to 5 are accepted here. FPZ_ZMove, by contrast, moves to slots 0 to 3.
-            if ((int)ZP < 1 || (int)ZP >= 6)
+            if (ZP < ZPosition.ZPOS1 || ZP >= ZPosition.MAX)
             {
                 MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                 return enCommStatus.COMM_NG;
@@ -605,7 +605,7 @@ namespace TelroNia
             if (qsbase.LogFlag != 0)
             {
                 // LogFlag bit 2 suppresses logging of moves made while a circle is being buffered.
-                if ((qsbase.LogFlag & 2) == 2)
+                if ((qsbase.LogFlag & (int)LOGFLAG.LF_COMM_TIME) == (int)LOGFLAG.LF_COMM_TIME)
                 {
                     if (CircleFlag == 0)
                     {
@@ -747,7 +747,7 @@ namespace TelroNia
                 return enCommStatus.COMM_NG;
             }
 
-            if ((int)ZPos < 0 || (int)ZPos > 3)
+            if (ZPos < ZPosition.ZPOS0 || ZPos > ZPosition.ZPOS3)
             {
                 MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                 return enCommStatus.COMM_NG;
@@ -786,7 +786,7 @@ namespace TelroNia
                 return enCommStatus.COMM_NG;
             }
 
-            if ((int)Spdl < 0 || (int)Spdl > 1)
+            if (Spdl < Spindle.OFF || Spdl > Spindle.ON)
             {
                 MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPZ_ERR_PARAM), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                 return enCommStatus.COMM_NG;
@@ -1344,7 +1344,7 @@ namespace TelroNia
                 // AfterErrFlag set, output 1 goes off, output 2 goes on and the job is restarted.
                 // Otherwise output 1 goes on, output 2 goes off and the job is reset. An ESC
                 // instead clears AfterErrFlag.
-                if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
+                if (qsbase.OptionNo == Proc.SPRTDENSO || qsbase.OptionNo == Proc.FPSTDENKA)
                 {
                     if (ErrCode != enStatus.RS_ESC)
                     {
@@ -1689,7 +1689,7 @@ namespace TelroNia
             }
 
             // テスト時
-            if ((qsbase.TestFlag & 0x2) != 0)
+            if ((qsbase.TestFlag & (int)TESTFLAG.TF_NO_COMM) != 0)
             {
                 _BufRev = "0,0,0\r";
             }
@@ -2291,7 +2291,7 @@ namespace TelroNia
             }
 
             // テスト時
-            if ((qsbase.TestFlag & 0x2) != 0)
+            if ((qsbase.TestFlag & (int)TESTFLAG.TF_NO_COMM) != 0)
             {
                 _BufRev = "CZ ,25000\r";
             }
@@ -2405,7 +2405,7 @@ namespace TelroNia
             }
 
             // テスト時
-            if ((qsbase.TestFlag & 0x2) != 0)
+            if ((qsbase.TestFlag & (int)TESTFLAG.TF_NO_COMM) != 0)
             {
                 _BufRev = " Type = 16\r\n";
             }

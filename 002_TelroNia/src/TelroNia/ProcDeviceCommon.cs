@@ -7,7 +7,7 @@ namespace TelroNia
 {
     internal class ProcDeviceCommon : ProcDeviceBase
     {
-        static int FPZOpen = 0;
+        static int FPZOpen = FPZ_CLOSE;
         static int CurLoadFlag = 1;
         static int CurProcMode = 0;
 
@@ -15,7 +15,7 @@ namespace TelroNia
         public bool fpz_open_check()
         {
             // The flag is static, so it is shared by every instance of this class.
-            if (ProcDeviceCommon.FPZOpen == 0)
+            if (ProcDeviceCommon.FPZOpen == FPZ_CLOSE)
                 return false;
             return true;
         }
@@ -33,7 +33,7 @@ namespace TelroNia
             if (status == enCommStatus.COMM_OK)
             {
                 //オプション //
-                if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
+                if (qsbase.OptionNo == Proc.SPRTDENSO || qsbase.OptionNo == Proc.FPSTDENKA)
                 {
                     // プログラム受付中 
                     status = FPZ_Send_PEND();
@@ -45,7 +45,7 @@ namespace TelroNia
                     FPZ_SetProcMode(1);
                 }
 
-                if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
+                if (qsbase.OptionNo == Proc.SPRTDENSO || qsbase.OptionNo == Proc.FPSTDENKA)
                 {
                     // インターロック解除
                     // バズあり
@@ -73,7 +73,7 @@ namespace TelroNia
                     status = fpz_initial_Send();        //初期設定メモリまたはSettingから
                     if (status == enCommStatus.COMM_OK)
                     {
-                        ProcDeviceCommon.FPZOpen = 1;
+                        ProcDeviceCommon.FPZOpen = FPZ_OPEN;
                         qsbase._ProcStatus.Cur_Speed = 0;
                         // Cur_Speed was just zeroed, so this always sends the move speed.
                         status = fpz_move_speed(qsbase._ProcSetting.move_speed);
@@ -285,7 +285,7 @@ namespace TelroNia
                 if (status != enCommStatus.COMM_OK) goto NG_RET;
 
                 // Z軸スピード
-                for (i = 0; i < 2; i++)
+                for (i = 0; i < ZSPD_MAX; i++)
                 {
                     status = fpz_Z_speed(i, qsbase.ZSpeedTbl[i]);
                     if (status != enCommStatus.COMM_OK) goto NG_RET;
@@ -310,7 +310,7 @@ namespace TelroNia
             // with load flag 1. It is never done with option 101 or 102.
             if (((qsbase.MachinType != Proc.enMachinType.SPRT && qsbase.MachinType != Proc.enMachinType.DFM300) ||
                         CurProcMode != 0 || CurLoadFlag != 1)
-                && qsbase.OptionNo != 101 && qsbase.OptionNo != 102)
+                && qsbase.OptionNo != Proc.SPRTDENSO && qsbase.OptionNo != Proc.FPSTDENKA)
             {
                 //表面検出含む
                 status = fpz_spdl_up(ZPosition.ZPOS0);
@@ -324,7 +324,7 @@ namespace TelroNia
                 // プロセスマスターモードに戻す
                 FPZ_SetProcMode(0);
                 CurProcMode = 0;
-                if (qsbase.OptionNo == 101 || qsbase.OptionNo == 102)
+                if (qsbase.OptionNo == Proc.SPRTDENSO || qsbase.OptionNo == Proc.FPSTDENKA)
                 {
                     FPZ_ErrAction(1);        // 作業台禁止
                     status = fpz_DIO_Ctrl(1, 1); // バズ停止
@@ -334,7 +334,7 @@ namespace TelroNia
                 FPZ_ErrAction(0); // 作業台解除
 
             }
-            else if (qsbase.OptionNo == 102)
+            else if (qsbase.OptionNo == Proc.FPSTDENKA)
             {
                 FPZ_ErrAction(1);        // 作業台禁止
                 status = fpz_DIO_Ctrl(1, 1); // バズ停止
@@ -346,7 +346,7 @@ namespace TelroNia
             // The connection is closed and FPZOpen cleared even if earlier steps failed. The
             // returned status is that of the last step that ran.
             FPZ_Close();
-            ProcDeviceCommon.FPZOpen = 0;
+            ProcDeviceCommon.FPZOpen = FPZ_CLOSE;
             return status;
         }
 
@@ -474,7 +474,7 @@ namespace TelroNia
                 }
 
                 // ZPOS座標
-                for (i = useCameraPosNo; i < 6; i = i + 1)
+                for (i = useCameraPosNo; i < (int)ZPosition.MAX; i = i + 1)
                 {
                     if (ZSoftLimitCheck(qsbase.ZPulsTbl[i]) == true)
                     {
@@ -1126,7 +1126,7 @@ namespace TelroNia
                 {
                     // The spindle is stopped before the change. The change itself runs at
                     // move_speed.
-                    if (qsbase._ProcStatus.cur_spdl != 0)
+                    if (qsbase._ProcStatus.cur_spdl != Spindle.OFF)
                     {
                         // スピンドルオフ
                         status = fpz_spdl_off(); if (status != enCommStatus.COMM_OK) goto RET;

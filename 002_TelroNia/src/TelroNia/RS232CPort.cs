@@ -313,7 +313,7 @@ namespace TelroNia
             if ((qsbase._ProcSetting.RsSetting.nHandShake & (int)enHandShake.HAND_CTS) != 0)
             {
                 // 外部Rsコマンド受信 FPW_RdyOn(1)待ち 
-                while ((status = CheckCondition()) != 0)
+                while ((status = CheckCondition()) != enCommStatus.COMM_OK)
                 {
                     if ((status & enCommStatus.COMM_DSR) == 0)
                     {
@@ -834,7 +834,7 @@ namespace TelroNia
                     // 0x13 is XOFF and 0x11 is XON. In poll mode (WaitFlag 0) they are reported to
                     // the caller as RS_XOFF or RS_XON. In wait mode they are skipped and reading
                     // continues.
-                    if (recvByte == 0x13) //XOFFを受信した場合
+                    if (recvByte == XOFF) //XOFFを受信した場合
                     {
                         if (WaitFlag == 1)
                         {
@@ -875,7 +875,7 @@ namespace TelroNia
                             return status;
                         }
                     }
-                    else if (recvByte == 0x11) //XONを受信した場合
+                    else if (recvByte == XON) //XONを受信した場合
                     {
                         if (WaitFlag == 1)
                         {

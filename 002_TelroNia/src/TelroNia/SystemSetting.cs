@@ -36,7 +36,7 @@ namespace TelroNia
             // The raw integer read from the file is narrowed to short and then cast to the enum.
             // Nothing checks the value against the defined machine types, so an unexpected entry
             // still becomes an enum value.
-            int iValue = Ini.GetIniFile(pszPathName, pszSection, pszEntry, 16);
+            int iValue = Ini.GetIniFile(pszPathName, pszSection, pszEntry, (int)Proc.enMachinType.FPTB);
             qsbase.MachinType = (Proc.enMachinType)(short)iValue;
 
             // This always returns true, even when the entry is missing or cannot be read.

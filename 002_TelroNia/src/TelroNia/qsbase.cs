@@ -276,7 +276,7 @@ namespace TelroNia
 			currentProc = -1;
 			currentElem = 0;
 			// 始めは表に成っている
-			TopBotom = 0;
+			TopBotom = Proc.PROC_TOP;
 
 			currentTool = -1;
 
@@ -315,8 +315,8 @@ namespace TelroNia
 
 			_ProcSpecification.SpeedMinMax.set(1.0, 100.0);
             ATCMinMax.set(1, 10);
-            ThickMinMax.set(-10.0, 40.0);
-            PressMinMax.set(-1.0, 10.0);
+            ThickMinMax.set(Proc.THICK_MIN, Proc.THICK_MAX);
+            PressMinMax.set(Proc.PRESS_MIN, Proc.PRESS_MAX);
             ToolStandby = 0;
             ToolMsgDisp = 0;
 			_CameraInfo.Init();
@@ -368,9 +368,9 @@ namespace TelroNia
 
 			QSWriteFlag = enQSFlag.OFF;	// 0: 待機中 1:書き込み中 2:書き込み終了	
 
-			// The step index is capped at 7 because resolt_tbl has 8 entries. Only entries 0 to 6
-			// are set, so step 7 reads as a resolution of 0. A negative step is not guarded.
-			if (machincnd.step >= 8)
+			// The step index is capped at 7 because resolt_tbl has 8 entries; entry 7 is the
+			// XYResolt slot that qsGetCndInfo fills. A negative step is not guarded.
+			if (machincnd.step >= STEP_ITEM_MAX)
 				machincnd.step = 7;
 
             stp_resolution.x = resolt_tbl[machincnd.step];
