@@ -103,24 +103,24 @@ namespace TelroNia
             _OutputLevel = enLogLevel.Warning;
 			_OutputConsole = false;
 
-            Microsoft.VisualBasic.ApplicationServices.ApplicationBase ass = new Microsoft.VisualBasic.ApplicationServices.ApplicationBase();
+            Microsoft.VisualBasic.ApplicationServices.ApplicationBase appBase = new Microsoft.VisualBasic.ApplicationServices.ApplicationBase();
             // The version tag shows the assembly version plus the last write date of the
             // application directory.
-            _Version = ass.Info.Version.ToString() + " (" + System.IO.File.GetLastWriteTime(ass.Info.DirectoryPath).ToString("yyyy/MM/dd") + ")";
+            _Version = appBase.Info.Version.ToString() + " (" + System.IO.File.GetLastWriteTime(appBase.Info.DirectoryPath).ToString("yyyy/MM/dd") + ")";
 
 		}
         private string GetFileName()
         {
             string strFilePath = null;
-            string strDummy = "";
+            string strFileName = "";
             int i;
             // Takes the first sequence number 01-99 whose file is missing or under the size limit;
             // if all 99 are full, the 99th file is returned and keeps growing.
             for (i = 1; i <= 99; i++)
             {
                 // Example: prefix "AB" on 5 March 2024, slot 1 gives "AB2024030501.log".
-                strDummy = string.Format("{0}{1:D4}{2:D2}{3:D2}{4:D2}.log", _FilePrefix, DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, i);
-                strFilePath = System.IO.Path.Combine(_Path, strDummy);
+                strFileName = string.Format("{0}{1:D4}{2:D2}{3:D2}{4:D2}.log", _FilePrefix, DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, i);
+                strFilePath = System.IO.Path.Combine(_Path, strFileName);
                 if (!System.IO.File.Exists(strFilePath))
                 {
                     break;
@@ -280,7 +280,7 @@ namespace TelroNia
         }
         private void WriteLogFile(string strFilePath, string strAppKeyword, string strLogData)
         {
-            StreamWriter sr = null;
+            StreamWriter sw = null;
             string strPrefixString=null;
 
             DateTime dt;
@@ -292,19 +292,19 @@ namespace TelroNia
             try
             {
                 _LogFlag = true;
-                sr = new StreamWriter(strFilePath, true);
+                sw = new StreamWriter(strFilePath, true);
 
                 dt = DateTime.Now;
 
                 strPrefixString = string.Format("{0:D4}/{1:D2}/{2:D2} {3:D2}:{4:D2}:{5:D2}:{6:D3} ({7}) [{8}] ", dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second, 
                     dt.Millisecond,strAppKeyword,_Version);
 
-                sr.WriteLine(strPrefixString + strLogData);
+                sw.WriteLine(strPrefixString + strLogData);
 
                 // The file is closed after every line, so each entry is flushed and the file is
                 // not held open between writes.
-                sr.Close();
-                sr = null;
+                sw.Close();
+                sw = null;
 
                 if (_OutputConsole)
                 {
@@ -318,7 +318,7 @@ namespace TelroNia
             catch (Exception)
             {
                 // Any write failure is swallowed, so logging never throws to the caller.
-                if (sr != null) sr.Close();
+                if (sw != null) sw.Close();
                 
             }
             finally

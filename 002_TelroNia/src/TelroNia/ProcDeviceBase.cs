@@ -2514,7 +2514,7 @@ namespace TelroNia
         /// </summary>
         public int set_Camera_Z(int iSwitch)
         {
-            int _setData = 1;
+            int _ret = 1;
             int _ZPulse;
             double _ZPos;
             bool SoftFlag = false;
@@ -2539,16 +2539,16 @@ namespace TelroNia
                             _ZPulse = qsbase._SoftLimit.ZPulse / 2;
                         }
                         FPZ_Set_ZPos(ZPosition.ZPOS1, _ZPulse);
-                        _setData = 0;
+                        _ret = 0;
                     }
                     else
                     {
                         FPZ_Set_ZPos(ZPosition.ZPOS1, qsbase.ZPulsTbl[1]);
-                        _setData = 0;
+                        _ret = 0;
                     }
                 }
             }
-            return _setData;
+            return _ret;
         }
 
     }

@@ -89,11 +89,11 @@ namespace TelroNia
         {
             enCommStatus status = enCommStatus.COMM_OK;
             int index;
-            string strTmp, strTmp1, strTmp2, strPath;
+            string strTmp, strTypeLine, strProductLine, strPath;
             char[] chkchr1;
             System.Windows.Forms.DialogResult r;
 
-            int ret;
+            int iType;
             //テストプロダクトはSETTINGの値を使用する
             if (qsbase.ProductNo != "TEST001")
             {
@@ -109,8 +109,8 @@ namespace TelroNia
                         status = FPZ_MEM_Read(out strTmp);
                         if (status == enCommStatus.COMM_OK)
                         {
-                            // With enTest2 set, the machine answer is replaced by a line built
-                            // from the configured type, so the type check below passes.
+                            // With enTest2 set, the machine answer is replaced by a fixed type
+                            // line chosen by the configured type.
                             if ((qsbase.TestFlag & (int)qsbase.enTestFlag.enTest2) != 0)
                             {
                                 switch (qsbase.MachinType)
@@ -120,7 +120,7 @@ namespace TelroNia
                                     default: strTmp = "Type=20\r"; break;
                                 }
                             }
-                            strTmp1 = strTmp;
+                            strTypeLine = strTmp;
                             //"Type=16\r"
                             index = strTmp.IndexOf("=");
                             if (index == -1)
@@ -141,7 +141,7 @@ namespace TelroNia
                                 MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPTBERR01), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                                 goto NG_RET;
                             }
-                            if (!int.TryParse(strTmp.Substring(0, index), out ret) || ret != (int)qsbase.MachinType)
+                            if (!int.TryParse(strTmp.Substring(0, index), out iType) || iType != (int)qsbase.MachinType)
                             {
                                 MessageBox.Show(qsmsg.Message(qsmsg.enMsg.FPTBMSG01), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
 
@@ -158,7 +158,7 @@ namespace TelroNia
                                 {
                                     strTmp = "PRODUCTNO=TEST001\r";
                                 }
-                                strTmp2 = strTmp;
+                                strProductLine = strTmp;
                                 //"PRODUCTNO=ABC\r"
                                 index = strTmp.IndexOf("=");
                                 if (index == -1)
@@ -202,8 +202,8 @@ namespace TelroNia
                                         using (StreamWriter sw = new StreamWriter(strPath, false, System.Text.Encoding.GetEncoding("shift_jis")))
                                         {
                                             sw.WriteLine("[ProcSection]");
-                                            sw.WriteLine(strTmp1.Replace("\r", ""));
-                                            sw.WriteLine(strTmp2.Replace("\r", ""));
+                                            sw.WriteLine(strTypeLine.Replace("\r", ""));
+                                            sw.WriteLine(strProductLine.Replace("\r", ""));
                                             // At most 200 further lines are copied. Reading stops
                                             // at the exact line "EOF\r", which is not written.
                                             for (int line = 0; line < 200; line++)
@@ -800,7 +800,7 @@ namespace TelroNia
             enCommStatus status = enCommStatus.COMM_OK;
             PointDbl sp, ep;
             double ang, tha, len, endLen; string strTmp;
-            PointDbl wpos, spos, epos; PointInt StartPos, EndPos;
+            PointDbl wpos, epos, cpos; PointInt CenterPos, EndPos;
             double len1;
             //遷移図から
             PointDbl tpos;
@@ -845,28 +845,28 @@ namespace TelroNia
                 }
 
                 CalCorPnt(pc, out ep);
-                // epos is the centre relative to the current position and ends up in StartPos.
-                // spos is the end point relative to the current position and ends up in EndPos.
-                // FPZ_CircleMove receives them in that order.
-                epos.x = ep.x - CurPos.x; epos.y = ep.y - CurPos.y;
+                // cpos is the centre relative to the current position and ends up in CenterPos.
+                // epos is the end point relative to the current position and ends up in EndPos.
+                // FPZ_CircleMove takes the end point first, then the centre.
+                cpos.x = ep.x - CurPos.x; cpos.y = ep.y - CurPos.y;
 
                 // エンド点
                 ep.x = pc.x + (Cal.cosd(ea) * r);
                 ep.y = pc.y + (Cal.sind(ea) * r);
                 CalCorPnt(ep, out ep);
-                spos.x = ep.x - CurPos.x; spos.y = ep.y - CurPos.y;
+                epos.x = ep.x - CurPos.x; epos.y = ep.y - CurPos.y;
 
                 // 機械座標に変換
-                qsbase.ProcToMachin(epos, out wpos);
-                qsbase.ProcToMachin(spos, out spos);
-                qsbase.cord_to_pulse(wpos, out StartPos);
-                qsbase.cord_to_pulse(spos, out EndPos);
+                qsbase.ProcToMachin(cpos, out wpos);
+                qsbase.ProcToMachin(epos, out epos);
+                qsbase.cord_to_pulse(wpos, out CenterPos);
+                qsbase.cord_to_pulse(epos, out EndPos);
 
                 // 回転方向の先読みも必要
                 if (Cal.ABS(ea - sa) >= 359.99995)
                 {
                     EndPos.x = 0; EndPos.y = 0;
-                    status = FPZ_CircleMove(cwflag, EndPos, StartPos);
+                    status = FPZ_CircleMove(cwflag, EndPos, CenterPos);
                 }
                 else
                 {
@@ -878,7 +878,7 @@ namespace TelroNia
                         len1 = ((2.0 * Math.PI) * r) * Cal.ABS(ea - sa) / 360.0;
                         if (len1 >= qsbase.stp_resolution.x * 2)
                         {
-                            status = FPZ_CircleMove(cwflag, EndPos, StartPos);
+                            status = FPZ_CircleMove(cwflag, EndPos, CenterPos);
                         }
                     }
                 }
@@ -1021,20 +1021,20 @@ namespace TelroNia
         public enCommStatus fpz_move_ABS(PointDbl TargetPos, PointDbl offset, ref PointDbl CurPos)
         {
             enCommStatus status = enCommStatus.COMM_OK;
-            PointDbl CurPosz, tpos, tpos2, tpos3;
-            PointInt tmp, tmp2, tmp3;
+            PointDbl HomePos, tpos, absPos, incPos;
+            PointInt diffPulse, absPulse, incPulse;
             // 座標補正
             if (qsbase._CameraInfo.Simulation)
             {
                 // In simulation the home position is shifted by SimCorrection, matching the
                 // correction applied in fpz_Org_Return.
-                CurPosz.x = qsbase._HomePosition.home1_ABS.x + qsbase._CameraInfo.SimCorrection.x;
-                CurPosz.y = qsbase._HomePosition.home1_ABS.y + qsbase._CameraInfo.SimCorrection.y;
+                HomePos.x = qsbase._HomePosition.home1_ABS.x + qsbase._CameraInfo.SimCorrection.x;
+                HomePos.y = qsbase._HomePosition.home1_ABS.y + qsbase._CameraInfo.SimCorrection.y;
             }
             else
             {
-                CurPosz.x = qsbase._HomePosition.home1_ABS.x;
-                CurPosz.y = qsbase._HomePosition.home1_ABS.y;
+                HomePos.x = qsbase._HomePosition.home1_ABS.x;
+                HomePos.y = qsbase._HomePosition.home1_ABS.y;
             }
 
             // ワーク座標系で指定します
@@ -1042,17 +1042,17 @@ namespace TelroNia
             tpos.y = TargetPos.y - qsbase._HomePosition.home1_ABS.y + offset.y;
 
             Cam.LogWriteLine("fpz_move_ABS" + string.Format("TargetPos x:{0} y:{1} offset x:{2} y:{3}", TargetPos.x, TargetPos.y, offset.x, offset.y));
-            Cam.LogWriteLine("fpz_move_ABS" + string.Format("AfterCorPos x:{0} y:{1} wkoffset x:{2} y:{3}", CurPosz.x, CurPosz.y, tpos.x, tpos.y));
+            Cam.LogWriteLine("fpz_move_ABS" + string.Format("AfterCorPos x:{0} y:{1} wkoffset x:{2} y:{3}", HomePos.x, HomePos.y, tpos.x, tpos.y));
 
             // 先に座標反転・入れ替え設定を行います。
-            qsbase.ProcToMachin(CurPosz, out tpos2);
-            qsbase.ProcToMachin(tpos, out tpos3);
+            qsbase.ProcToMachin(HomePos, out absPos);
+            qsbase.ProcToMachin(tpos, out incPos);
 
-            Cam.LogWriteLine("fpz_move_ABS" + string.Format("abspos x:{0} y:{1} incpos x:{2} y:{3}", tpos2.x, tpos2.y, tpos3.x, tpos3.y));
+            Cam.LogWriteLine("fpz_move_ABS" + string.Format("abspos x:{0} y:{1} incpos x:{2} y:{3}", absPos.x, absPos.y, incPos.x, incPos.y));
 
             // 絶対座標で移動します。
-            tpos.x = tpos2.x + tpos3.x;
-            tpos.y = tpos2.y + tpos3.y;
+            tpos.x = absPos.x + incPos.x;
+            tpos.y = absPos.y + incPos.y;
 
             // リミットチェック
             status = fpz_move_chk(tpos);
@@ -1074,19 +1074,19 @@ namespace TelroNia
                 else
                 {
                     // パルスに変換する
-                    qsbase.cord_to_pulse(tpos2, out tmp2);
-                    qsbase.cord_to_pulse(tpos3, out tmp3);
+                    qsbase.cord_to_pulse(absPos, out absPulse);
+                    qsbase.cord_to_pulse(incPos, out incPulse);
 
                     // 現在位置とCOMMAND値から差分値を計算して入力
-                    tmp.x = tmp3.x - qsbase._ProcStatus.cur_pulse.x;
-                    tmp.y = tmp3.y - qsbase._ProcStatus.cur_pulse.y;
+                    diffPulse.x = incPulse.x - qsbase._ProcStatus.cur_pulse.x;
+                    diffPulse.y = incPulse.y - qsbase._ProcStatus.cur_pulse.y;
 
                     // 移動
                     if (status == enCommStatus.COMM_OK)                          // ABS移動
                     {
-                        if (tmp.x != 0 || tmp.y != 0)
+                        if (diffPulse.x != 0 || diffPulse.y != 0)
                         {
-                            status = FPZ_XY_ABS(tmp2, tmp3);
+                            status = FPZ_XY_ABS(absPulse, incPulse);
                         }
                     }
                     // 移動できたので座標を収めておく
@@ -1346,13 +1346,13 @@ namespace TelroNia
         protected enCommStatus fpz_ProcOrg(double dPox, double dPoy)
         {
             enCommStatus status = enCommStatus.COMM_OK;
-            PointDbl procpos, CurPos;
+            PointDbl procpos, MachinPos;
             PointInt newpos;
             // CWモードでは必要
             procpos.x = dPox; procpos.y = dPoy;
 
-            qsbase.ProcToMachin(procpos, out CurPos);
-            qsbase.cord_to_pulse(CurPos, out newpos);
+            qsbase.ProcToMachin(procpos, out MachinPos);
+            qsbase.cord_to_pulse(MachinPos, out newpos);
             // 加工マスター原点
             status = FPZ_Set_ProcOrg(newpos.x, newpos.y);
 

@@ -641,15 +641,15 @@ namespace TelroNia
 
         }
 
-        protected override enStatus ProcPostCommand(out string cmdBuf)
+        protected override enStatus ProcPostCommand(out string strBuff)
         {
             enStatus status;
             char bResult;
 
-            cmdBuf = string.Empty;
+            strBuff = string.Empty;
             if ((qsbase.TestFlag & (int)TESTFLAG.TF_SIO) != 0)
             {
-                ComDebugDsp(2, cmdBuf);
+                ComDebugDsp(2, strBuff);
             }
 
             if ((qsbase.TestFlag & (int)TESTFLAG.TF_NO_COMM) != 0)
@@ -679,7 +679,7 @@ namespace TelroNia
                         string ErrMessage;
                         char recvByte;
                         int timeoutCount = 0;
-                        // The data line ends at '\r', which is kept in cmdBuf; the leading code
+                        // The data line ends at '\r', which is kept in strBuff; the leading code
                         // character is not. After five consecutive read timeouts (about 5 ms at
                         // the 1 ms read timeout) at 9600 baud or more, and proportionally more
                         // below (80 at 600 baud), the partial line is returned with RS_OK.
@@ -693,7 +693,7 @@ namespace TelroNia
 
                             if (ReadFile(out recvByte, out IsTimeout, out ErrMessage))
                             {
-                                cmdBuf = cmdBuf + recvByte;
+                                strBuff = strBuff + recvByte;
                                 if (recvByte == '\r')
                                 {
                                     flg = false;
@@ -713,7 +713,7 @@ namespace TelroNia
                         if (qsbase.LogFlag != 0)
                         {
 
-                            string buf = string.Format("Receive Data({0})", cmdBuf);
+                            string buf = string.Format("Receive Data({0})", strBuff);
                             Cam.LogWriteLine(buf);
                         }
                         return enStatus.RS_OK;

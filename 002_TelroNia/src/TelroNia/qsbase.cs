@@ -935,17 +935,17 @@ namespace TelroNia
         /// </summary>
         public void CalcHomePos(int face, out PointDbl p1abs, out PointDbl p2abs)
         {
-            PointDbl start2, home_pos, ttt;
+            PointDbl start2, home_pos, aPos;
 
             /* 現在位置の退避 */
             start2.x = _ProcStatus.cur_pos.x;
             start2.y = _ProcStatus.cur_pos.y;
             /* 246J 04/02/09 バックデータ */
-            PointDbl bkhoym0 = _HomePosition.home0_pos;
-            PointDbl bkhoym1 = _HomePosition.home1_pos;
-            PointDbl bkhoym2 = _HomePosition.home2_pos;
-            PointDbl bkhoym3 = _HomePosition.home3_pos;
-            PointDbl bkhoym4 = _HomePosition.home4_pos;
+            PointDbl bkhom0pos = _HomePosition.home0_pos;
+            PointDbl bkhom1pos = _HomePosition.home1_pos;
+            PointDbl bkhom2pos = _HomePosition.home2_pos;
+            PointDbl bkhom3pos = _HomePosition.home3_pos;
+            PointDbl bkhom4pos = _HomePosition.home4_pos;
             PointDbl bkhom0abs = _HomePosition.home0_ABS;
             PointDbl bkhom1abs = _HomePosition.home1_ABS;
             PointDbl bkhom3abs = _HomePosition.home3_ABS;
@@ -955,7 +955,7 @@ namespace TelroNia
             double bkcordeg, bkcorcross;
             PointDbl bkhom = HomeOffset;
             PointDbl bkhome3 = Home3Offset;
-            PointDbl bkheacnt = ProcOffset;
+            PointDbl bkprocoffset = ProcOffset;
             bkcordeg = CorrectDeg;
             bkcorcross = CorrectCross;
 
@@ -993,20 +993,20 @@ namespace TelroNia
                         if (_HomePosition.home2_pos.x > 0)
                         {
                             // インターリンク対応
-                            ttt.x = _HomePosition.home_Org_ABS.x + ProcRangMin.x - HomeOffset.x;
-                            ttt.y = _HomePosition.home_Org_ABS.y + ProcRangMin.y - HomeOffset.y;
+                            aPos.x = _HomePosition.home_Org_ABS.x + ProcRangMin.x - HomeOffset.x;
+                            aPos.y = _HomePosition.home_Org_ABS.y + ProcRangMin.y - HomeOffset.y;
 
-                            Cal.ca_rvpnt(_HomePosition.home_Org_ABS, ttt, out _HomePosition.home1_ABS, CorrectDeg);
+                            Cal.ca_rvpnt(_HomePosition.home_Org_ABS, aPos, out _HomePosition.home1_ABS, CorrectDeg);
                             _HomePosition.home3_pos.x = -(_HomePosition.home3_ABS.x - _HomePosition.home1_ABS.x);
                             _HomePosition.home_Org_pos.x = -(_HomePosition.home3_ABS.x - _HomePosition.home_Org_ABS.x);
                         }
                         else
                         {
                             // インターリンク対応
-                            ttt.x = _HomePosition.home_Org_ABS.x - ProcRangMin.x + HomeOffset.x;
-                            ttt.y = _HomePosition.home_Org_ABS.y + ProcRangMin.y - HomeOffset.y;
+                            aPos.x = _HomePosition.home_Org_ABS.x - ProcRangMin.x + HomeOffset.x;
+                            aPos.y = _HomePosition.home_Org_ABS.y + ProcRangMin.y - HomeOffset.y;
 
-                            Cal.ca_rvpnt(_HomePosition.home_Org_ABS, ttt, out _HomePosition.home1_ABS, CorrectDeg);
+                            Cal.ca_rvpnt(_HomePosition.home_Org_ABS, aPos, out _HomePosition.home1_ABS, CorrectDeg);
                             _HomePosition.home3_pos.x = _HomePosition.home3_ABS.x - _HomePosition.home1_ABS.x;
                             _HomePosition.home_Org_pos.x = (_HomePosition.home3_ABS.x - _HomePosition.home_Org_ABS.x);
                         }
@@ -1016,20 +1016,20 @@ namespace TelroNia
                         if (_HomePosition.home2_pos.x < 0)
                         {
                             // インターリンク対応
-                            ttt.x = _HomePosition.home_Org_ABS.x - ProcRangMin.x + HomeOffset.x;
-                            ttt.y = _HomePosition.home_Org_ABS.y + ProcRangMin.y - HomeOffset.y;
+                            aPos.x = _HomePosition.home_Org_ABS.x - ProcRangMin.x + HomeOffset.x;
+                            aPos.y = _HomePosition.home_Org_ABS.y + ProcRangMin.y - HomeOffset.y;
 
-                            Cal.ca_rvpnt(_HomePosition.home_Org_ABS, ttt, out _HomePosition.home1_ABS, CorrectDeg);
+                            Cal.ca_rvpnt(_HomePosition.home_Org_ABS, aPos, out _HomePosition.home1_ABS, CorrectDeg);
                             _HomePosition.home3_pos.x = -(_HomePosition.home3_ABS.x - _HomePosition.home1_ABS.x);
                             _HomePosition.home_Org_pos.x = -(_HomePosition.home3_ABS.x - _HomePosition.home_Org_ABS.x);
                         }
                         else
                         {
                             // インターリンク対応
-                            ttt.x = _HomePosition.home_Org_ABS.x + ProcRangMin.x - HomeOffset.x;
-                            ttt.y = _HomePosition.home_Org_ABS.y + ProcRangMin.y - HomeOffset.y;
+                            aPos.x = _HomePosition.home_Org_ABS.x + ProcRangMin.x - HomeOffset.x;
+                            aPos.y = _HomePosition.home_Org_ABS.y + ProcRangMin.y - HomeOffset.y;
 
-                            Cal.ca_rvpnt(_HomePosition.home_Org_ABS, ttt, out _HomePosition.home1_ABS, CorrectDeg);
+                            Cal.ca_rvpnt(_HomePosition.home_Org_ABS, aPos, out _HomePosition.home1_ABS, CorrectDeg);
                             _HomePosition.home3_pos.x = _HomePosition.home3_ABS.x - _HomePosition.home1_ABS.x;
                             _HomePosition.home_Org_pos.x = (_HomePosition.home3_ABS.x - _HomePosition.home_Org_ABS.x);
                         }
@@ -1088,11 +1088,11 @@ namespace TelroNia
             get_cur_pos(out _ProcStatus.cur_pos);
 
             // 迷惑をかけていそうなので戻します
-            _HomePosition.home0_pos = bkhoym0;
-            _HomePosition.home1_pos = bkhoym1;
-            _HomePosition.home2_pos = bkhoym2;
-            _HomePosition.home3_pos = bkhoym3;
-            _HomePosition.home4_pos = bkhoym4;
+            _HomePosition.home0_pos = bkhom0pos;
+            _HomePosition.home1_pos = bkhom1pos;
+            _HomePosition.home2_pos = bkhom2pos;
+            _HomePosition.home3_pos = bkhom3pos;
+            _HomePosition.home4_pos = bkhom4pos;
             _HomePosition.home0_ABS = bkhom0abs;
             _HomePosition.home1_ABS = bkhom1abs;
             _HomePosition.home3_ABS = bkhom3abs;
@@ -1102,7 +1102,7 @@ namespace TelroNia
 
             HomeOffset = bkhom;
             Home3Offset = bkhome3;
-            ProcOffset = bkheacnt;
+            ProcOffset = bkprocoffset;
 
             CorrectDeg = bkcordeg;
             CorrectCross = bkcorcross;
