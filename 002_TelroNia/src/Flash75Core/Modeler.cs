@@ -250,7 +250,6 @@ namespace Flash75Core
 			PointDbl peelPos = this.GetPeelingPosition();
 			PointDbl move;
 			move = default(PointDbl);
-			object[] args;
 			// At or above travel height, the stage moves x first, then settles to travel height.
 			// Below it, the stage rises to peel height, then travel height, then moves x, so x
 			// never moves low down.
@@ -261,10 +260,7 @@ namespace Flash75Core
 				// line_move_ABS takes absolute coordinates plus home1_pos, so y is converted back
 				// from the home1-relative value.
 				move.y = TelroNia.qsbase._HomePosition.home1_ABS.y + TelroNia.qsbase._ProcStatus.cur_pos.y;
-				string prefix1 = "MovePeelingPosition1";
-				string format1 = "x:{0} y:{1} home1_pos x:{2} y:{3}";
-				args = new object[]{move.x, move.y, TelroNia.qsbase._HomePosition.home1_pos.x, TelroNia.qsbase._HomePosition.home1_pos.y};
-				TelroNia.Cam.LogWriteLine(prefix1 + string.Format(format1, args));
+				TelroNia.Cam.LogWriteLine("MovePeelingPosition1" + string.Format("x:{0} y:{1} home1_pos x:{2} y:{3}", move.x, move.y, TelroNia.qsbase._HomePosition.home1_pos.x, TelroNia.qsbase._HomePosition.home1_pos.y));
 				status = this._ProcDevice.line_move_ABS(move, TelroNia.qsbase._HomePosition.home1_pos, ref TelroNia.qsbase._ProcStatus.cur_pos);
 				if (status != TelroNia.enCommStatus.COMM_OK)
 				{
@@ -305,20 +301,14 @@ namespace Flash75Core
 				move.x = peelPos.x;
 				// This converts the relative travel height back to absolute for the ABS move.
 				move.y = move.y + TelroNia.qsbase._HomePosition.home1_ABS.y;
-				string prefix2 = "MovePeelingPosition2";
-				string format2 = "x:{0} y:{1} home1_pos x:{2} y:{3}";
-				args = new object[]{move.x, move.y, TelroNia.qsbase._HomePosition.home1_pos.x, TelroNia.qsbase._HomePosition.home1_pos.y};
-				TelroNia.Cam.LogWriteLine(prefix2 + string.Format(format2, args));
+				TelroNia.Cam.LogWriteLine("MovePeelingPosition2" + string.Format("x:{0} y:{1} home1_pos x:{2} y:{3}", move.x, move.y, TelroNia.qsbase._HomePosition.home1_pos.x, TelroNia.qsbase._HomePosition.home1_pos.y));
 				status = this._ProcDevice.line_move_ABS(move, TelroNia.qsbase._HomePosition.home1_pos, ref TelroNia.qsbase._ProcStatus.cur_pos);
 				if (status != TelroNia.enCommStatus.COMM_OK)
 				{
 					return status;
 				}
 			}
-			string prefix3 = "MovePeelingPosition3";
-			string format3 = "x:{0} y:{1} home1_pos x:{2} y:{3}";
-			args = new object[]{peelPos.x, peelPos.y, TelroNia.qsbase._HomePosition.home1_pos.x, TelroNia.qsbase._HomePosition.home1_pos.y};
-			TelroNia.Cam.LogWriteLine(prefix3 + string.Format(format3, args));
+			TelroNia.Cam.LogWriteLine("MovePeelingPosition3" + string.Format("x:{0} y:{1} home1_pos x:{2} y:{3}", peelPos.x, peelPos.y, TelroNia.qsbase._HomePosition.home1_pos.x, TelroNia.qsbase._HomePosition.home1_pos.y));
 			// The final absolute move lands exactly on the peel position in both branches.
 			status = this._ProcDevice.line_move_ABS(peelPos, TelroNia.qsbase._HomePosition.home1_pos, ref TelroNia.qsbase._ProcStatus.cur_pos);
 			if (status != TelroNia.enCommStatus.COMM_OK)
@@ -338,11 +328,8 @@ namespace Flash75Core
 		
 		internal double GetHightOfMove()
 		{
-			double height;
-			PointDbl peel = this.GetPeelingPosition();
 			// Travel height sits MoveHight above peel height. For example, 35 + 15 = 50.
-			height = peel.y + this._ModelingInfo.MoveHight;
-			return height;
+			return this.GetPeelingPosition().y + this._ModelingInfo.MoveHight;
 		}
 		
 		/// <summary>

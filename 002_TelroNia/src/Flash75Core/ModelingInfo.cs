@@ -171,10 +171,8 @@ namespace Flash75Core
                         param.Set_Name = sect;
                         param.StartLayer = Ini.GetIniFile(CAM, SectionParam, "OperateStartLayer_" + sect, 0);
                         param.EndLayer = Ini.GetIniFile(CAM, SectionParam, "OperateEndLayer_" + sect, 0);
-                        Double IrrTime = Ini.GetIniFile(CAM, SectionParam, "OperateProjectTime_" + sect, 0.0);
-                        param.IrradiateTime = IrrTime / 1000.0;
-                        Double Wait = Ini.GetIniFile(CAM, SectionParam, "OperateWaitTime_" + sect, 0.0);
-                        param.WaitTime = Wait / 1000.0;
+                        param.IrradiateTime = Ini.GetIniFile(CAM, SectionParam, "OperateProjectTime_" + sect, 0.0) / 1000.0;
+                        param.WaitTime = Ini.GetIniFile(CAM, SectionParam, "OperateWaitTime_" + sect, 0.0) / 1000.0;
                         param.IrradiateCount = Ini.GetIniFile(CAM, SectionParam, "OperateRepeat_" + sect, 0);
                         _LayerGroupList.Add(param);
                     }
@@ -261,11 +259,10 @@ namespace Flash75Core
                 PeelTime = timewait / 1000.0;
 
 
-                String sAryABS = Ini.GetIniFile(CAM, "ProcSection", "Z0ABS", "");
-                Z0ABS.set(sAryABS);
+                Z0ABS.set(Ini.GetIniFile(CAM, "ProcSection", "Z0ABS", ""));
 
                 //ドットサイズ
-                DotSize = Ini.GetIniFile(CAM, "BASE", "DOT_SIZE", (double)0.01f);
+                DotSize = Ini.GetIniFile(CAM, "BASE", "DOT_SIZE", 0.01f);
                 // Read under "Move_Range" while WriteF75BaseFile writes "Move_RANGE"; the two
                 // match only if Ini looks up keys without regard to case.
                 MoveRange = Ini.GetIniFile(CAM, "BASE", "Move_Range", 0.0);
@@ -514,8 +511,7 @@ namespace Flash75Core
                 else
                 {
                     //2016.07.22 rvのpixel数取得処理改善
-                    String tmpfilepath = String.Format("{0}\\{1}", ModelFolderPath,_LayerList[iLayer].ImageFileName);
-                    Bitmap bmp = new Bitmap(tmpfilepath);
+                    Bitmap bmp = new Bitmap(String.Format("{0}\\{1}", ModelFolderPath,_LayerList[iLayer].ImageFileName));
                     // The image is locked as 24bpp, so each pixel is 3 bytes in B,G,R order and
                     // each row is Stride bytes long.
                     BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
@@ -559,22 +555,14 @@ namespace Flash75Core
         /// </summary>
         public double GetAreaOfLayer(int iLayer)
         {
-            Double rv = 0;
-
-            int npixel = GetPixelOfLayer(iLayer);
-
-            rv = npixel * DotSize * DotSize;
-
-            return rv;
+            return GetPixelOfLayer(iLayer) * DotSize * DotSize;
         }
 
         public double GetVolumeOfLayer(int iLayer)
         {
-            double area = GetAreaOfLayer(iLayer);
             // Area in mm² times Thick in mm gives mm³, divided by 1000 for cm³. For 1 mm² at
             // 0.05 mm, the result is 0.00005.
-            double volume = (area * Thick) / 1000.0;
-            return volume;
+            return (GetAreaOfLayer(iLayer) * Thick) / 1000.0;
         }
 
         public double GetVolumeOfModel()
@@ -592,8 +580,7 @@ namespace Flash75Core
         /// </summary>
         public double GetAmountOfResin()
         {
-            double amtOfResin = GetVolumeOfModel() * DensityOfResin;
-            return amtOfResin;
+            return GetVolumeOfModel() * DensityOfResin;
         }
     }
 }

@@ -48,9 +48,7 @@ namespace TelroNia
         // ファイルパスの取得
         public static bool sysGetPathName(DriveKind DRV_No, out String PathName)
         {
-            String path;
-            path = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
-            PathName = path + "\\Fenrilia Software\\MT Path";
+            PathName = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) + "\\Fenrilia Software\\MT Path";
 
             switch (DRV_No)
             {
@@ -117,16 +115,14 @@ namespace TelroNia
         public static void LogWrite(String LogData)
         {
             Encoding enc = Encoding.GetEncoding("shift_jis");
-            String temp = string.Format("******** {0}   {1}", DateTime.Now, LogData);
-            File.AppendAllText(LogName, temp, enc);
+            File.AppendAllText(LogName, string.Format("******** {0}   {1}", DateTime.Now, LogData), enc);
         }
 
         // ログファイル書き込み(改行あり)
         public static void LogWriteLine(String LogData)
         {
             Encoding enc = Encoding.GetEncoding("shift_jis");
-            String temp = string.Format("******** {0}   {1}\r\n", DateTime.Now, LogData);
-            File.AppendAllText(LogName, temp, enc);
+            File.AppendAllText(LogName, string.Format("******** {0}   {1}\r\n", DateTime.Now, LogData), enc);
         }
 
         public static void LogClose()

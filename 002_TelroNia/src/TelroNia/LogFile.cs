@@ -185,11 +185,7 @@ namespace TelroNia
         {
             if (!IsValid) return;
 
-            string strLogData=null;
-
-            strLogData = string.Format(formatString, args);
-
-            WriteLog(enLogLevel.Error, strLogData);
+            WriteLog(enLogLevel.Error, string.Format(formatString, args));
         }
         public void WriteLog(enLogLevel Level, string formatString,params object[] args)
         {
@@ -197,10 +193,7 @@ namespace TelroNia
 
             // Checked before formatting so that suppressed levels skip the string.Format cost.
             if (Level > _OutputLevel) return;
-            string strLogData = null;
-
-            strLogData = string.Format(formatString, args);
-            WriteLog(Level,strLogData);
+            WriteLog(Level, string.Format(formatString, args));
         }
 
 
@@ -209,9 +202,7 @@ namespace TelroNia
             if (!IsValid) return;
 
             if (Level > _OutputLevel) return;
-            string strFilePath = GetFileName();
-
-            WriteLogFile(strFilePath, _AppKeyword + _SubKeyword, LogData);
+            WriteLogFile(GetFileName(), _AppKeyword + _SubKeyword, LogData);
 
         }
         public void WriteLog(Exception exObject,string strOutput="",bool bTrace=true)

@@ -1378,12 +1378,10 @@ namespace TelroNia
 		/// </summary>
 		private static int DevideStringToInt(string StrSrc, char SprtStr, int Count, ref int[] Result)
 		{
-			string sAllSter = StrSrc;
 			string[] sOut;
 			int i;
 
-			char[] charArrayValue = { SprtStr };
-			sOut = sAllSter.Split(charArrayValue);
+			sOut = StrSrc.Split(SprtStr);
 
 			for (i = 0; i < Count; i++)
 			{
@@ -1411,12 +1409,10 @@ namespace TelroNia
 		/// </summary>
 		public static int DevideStringToDouble(string StrSrc, char Sprt, int Count, ref double[] Result)
 		{
-			string sAllSter = StrSrc;
 			string[] sOut;
 			int i;
 
-			char[] charArrayValue = { Sprt };
-			sOut = sAllSter.Split(charArrayValue);
+			sOut = StrSrc.Split(Sprt);
 
 			for (i = 0; i < Count; i++)
 			{

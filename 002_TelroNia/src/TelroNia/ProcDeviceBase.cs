@@ -1319,8 +1319,7 @@ namespace TelroNia
 
                 if (qsbase.LogFlag != 0)
                 {
-                    string _BufLog = string.Format("Comm Error({0})", _msgMode);
-                    TelroNia.Cam.LogWriteLine(_BufLog);
+                    TelroNia.Cam.LogWriteLine(string.Format("Comm Error({0})", _msgMode));
                 }
                 MessageBox.Show(qsmsg.Message(_msgMode), qsmsg.Message(qsmsg.enMsg.ERROR), MessageBoxButtons.OK);
                 // After this alarm the latch is cleared and the spindle is switched off, so work
@@ -2296,11 +2295,9 @@ namespace TelroNia
                 _BufRev = "CZ ,25000\r";
             }
 
-            string _msg;
             if (qsbase.LogFlag != 0)
             {
-                _msg = string.Format("Surface Poss = ({0})", _BufRev);
-                TelroNia.Cam.LogWriteLine(_msg);
+                TelroNia.Cam.LogWriteLine(string.Format("Surface Poss = ({0})", _BufRev));
             }
 
             int _point = _BufRev.IndexOf(_COMMA);

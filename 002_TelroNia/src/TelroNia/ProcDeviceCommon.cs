@@ -799,7 +799,7 @@ namespace TelroNia
         {
             enCommStatus status = enCommStatus.COMM_OK;
             PointDbl sp, ep;
-            double ang, tha, len, endLen; string strTmp;
+            double ang, tha, len, endLen;
             PointDbl wpos, epos, cpos; PointInt CenterPos, EndPos;
             double len1;
             //遷移図から
@@ -814,8 +814,7 @@ namespace TelroNia
 
             if (qsbase.LogFlag != 0)
             {
-                strTmp = string.Format("Circle Start (CX={0}, CY={1}, R={2}, S={3}, E={4})", pc.x, pc.y, r, sa, ea);
-                Cam.LogWriteLine(strTmp);
+                Cam.LogWriteLine(string.Format("Circle Start (CX={0}, CY={1}, R={2}, S={3}, E={4})", pc.x, pc.y, r, sa, ea));
             }
 
             // 円弧補完開始

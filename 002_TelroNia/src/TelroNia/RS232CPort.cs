@@ -529,8 +529,7 @@ namespace TelroNia
 
                             if ((qsbase.LogFlag & (int)LOGFLAG.LF_COMM_TIME) == (int)LOGFLAG.LF_COMM_TIME)
                             {
-                                string szBuff = string.Format("Check CTS-ESC {0}", enCommStatus.COMM_CTS); ;
-                                Cam.LogWriteLine(szBuff);
+                                Cam.LogWriteLine(string.Format("Check CTS-ESC {0}", enCommStatus.COMM_CTS));
                             }
 
                             return enStatus.RS_ESC;
@@ -580,8 +579,7 @@ namespace TelroNia
                             WaitCTSFlag = 0;
                             if ((qsbase.LogFlag & (int)LOGFLAG.LF_LIBRARY) == (int)LOGFLAG.LF_LIBRARY)
                             {
-                                string szBuff = string.Format("Send Retry End {0}", ErrMessage);
-                                Cam.LogWriteLine(szBuff);
+                                Cam.LogWriteLine(string.Format("Send Retry End {0}", ErrMessage));
                             }
                         }
                     }
@@ -597,8 +595,7 @@ namespace TelroNia
                         {
                             if ((qsbase.LogFlag & (int)LOGFLAG.LF_COMM_TIME) == (int)LOGFLAG.LF_COMM_TIME)
                             {
-                                string szBuff = string.Format("Send Error {0}", ErrMessage);
-                                Cam.LogWriteLine(szBuff);
+                                Cam.LogWriteLine(string.Format("Send Error {0}", ErrMessage));
                             }
                             // Any write failure other than a timeout aborts the command at once.
                             // Characters already sent are not taken back.
@@ -713,8 +710,7 @@ namespace TelroNia
                         if (qsbase.LogFlag != 0)
                         {
 
-                            string buf = string.Format("Receive Data({0})", strBuff);
-                            Cam.LogWriteLine(buf);
+                            Cam.LogWriteLine(string.Format("Receive Data({0})", strBuff));
                         }
                         return enStatus.RS_OK;
                     }
@@ -1107,8 +1103,7 @@ namespace TelroNia
             // logged only when LF_COMM logging is on.
             if ((qsbase.LogFlag & (int)LOGFLAG.LF_COMM) == (int)LOGFLAG.LF_COMM)
             {
-                string buf = string.Format("Receive Data({0})", szMsg);
-                Cam.LogWriteLine(buf);
+                Cam.LogWriteLine(string.Format("Receive Data({0})", szMsg));
             }
             return enStatus.RS_OK;
         }

@@ -355,10 +355,7 @@ namespace TelroNia
 				gb = Proc.qsGetIniPath(SPRTFILE, out fname);
 				if (!gb)
 				{
-					string temp;
-
-					temp = string.Format(qsmsg.Message(qsmsg.enMsg.FILE_OPEN_ERR), fname);
-					MessageBox.Show(temp, qsmsg.Message(qsmsg.enMsg.WARNING), MessageBoxButtons.OK);
+					MessageBox.Show(string.Format(qsmsg.Message(qsmsg.enMsg.FILE_OPEN_ERR), fname), qsmsg.Message(qsmsg.enMsg.WARNING), MessageBoxButtons.OK);
 				}
 				else
 				{
@@ -477,10 +474,7 @@ namespace TelroNia
 				bget = Proc.qsGetIniPath(SPRTFILE, out tstr);
 				if (!bget)
 				{
-					string temp;
-
-					temp = string.Format(qsmsg.Message(qsmsg.enMsg.FILE_OPEN_ERR), tstr);
-					MessageBox.Show(temp, qsmsg.Message(qsmsg.enMsg.WARNING), MessageBoxButtons.OK);
+					MessageBox.Show(string.Format(qsmsg.Message(qsmsg.enMsg.FILE_OPEN_ERR), tstr), qsmsg.Message(qsmsg.enMsg.WARNING), MessageBoxButtons.OK);
 				}
 				else
 				{

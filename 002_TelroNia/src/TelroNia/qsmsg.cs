@@ -136,15 +136,12 @@ namespace TelroNia
             // changes which resource text is returned. Entries listed only in the comments above
             // still need a matching member before this method can reach them.
             int id = (int)msgid;
-            string strResMessage;
 
             // Resource keys are the enum value padded to five digits, so ERROR (1) looks up
             // "00001" and FILE_OPEN_ERR (20508) looks up "20508". A value above 99999 would give a
             // six-digit key, and negative values keep their sign, so new ids should stay within 0
             // to 99999.
-            strResMessage = MessageManager.GetMessage(id.ToString("00000"));
-
-            return strResMessage;
+            return MessageManager.GetMessage(id.ToString("00000"));
         }
 
 

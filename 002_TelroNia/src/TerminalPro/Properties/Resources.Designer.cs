@@ -24,8 +24,7 @@ namespace TerminalPro.Properties
 			{
 				if (object.ReferenceEquals(resourceMan, null))
 				{
-					ResourceManager resourceManager = new ResourceManager("TerminalPro.Properties.Resources", typeof(Resources).Assembly);
-					resourceMan = resourceManager;
+					resourceMan = new ResourceManager("TerminalPro.Properties.Resources", typeof(Resources).Assembly);
 				}
 				return resourceMan;
 			}
@@ -48,8 +47,7 @@ namespace TerminalPro.Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("142", resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)ResourceManager.GetObject("142", resourceCulture);
 			}
 		}
 
@@ -57,8 +55,7 @@ namespace TerminalPro.Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("491", resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)ResourceManager.GetObject("491", resourceCulture);
 			}
 		}
 
@@ -66,8 +63,7 @@ namespace TerminalPro.Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("4911", resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)ResourceManager.GetObject("4911", resourceCulture);
 			}
 		}
 
@@ -75,8 +71,7 @@ namespace TerminalPro.Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("716", resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)ResourceManager.GetObject("716", resourceCulture);
 			}
 		}
 
@@ -84,8 +79,7 @@ namespace TerminalPro.Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("720", resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)ResourceManager.GetObject("720", resourceCulture);
 			}
 		}
 
@@ -93,8 +87,7 @@ namespace TerminalPro.Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("Calibflash", resourceCulture);
-				return (Icon)@object;
+				return (Icon)ResourceManager.GetObject("Calibflash", resourceCulture);
 			}
 		}
 
@@ -102,8 +95,7 @@ namespace TerminalPro.Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("Flash75", resourceCulture);
-				return (Icon)@object;
+				return (Icon)ResourceManager.GetObject("Flash75", resourceCulture);
 			}
 		}
 
@@ -111,8 +103,7 @@ namespace TerminalPro.Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("Flash75_about_logo_narrow1", resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)ResourceManager.GetObject("Flash75_about_logo_narrow1", resourceCulture);
 			}
 		}
 
@@ -120,8 +111,7 @@ namespace TerminalPro.Properties
 		{
 			get
 			{
-				object @object = ResourceManager.GetObject("logo75_orange", resourceCulture);
-				return (Icon)@object;
+				return (Icon)ResourceManager.GetObject("logo75_orange", resourceCulture);
 			}
 		}
 
