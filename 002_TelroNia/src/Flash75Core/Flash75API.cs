@@ -118,9 +118,9 @@ namespace Flash75Core
                 this._ModelingInfo.TotalLayer = fileCount;
                 this._ModelingInfo.ModelFolderPath = value;
 
-                // A new image set always restarts at layer 1 and height 0. The state is written
-                // out before GetSettings(true) reloads it, and the projector is re-initialised for
-                // the new images.
+                // A new image set always restarts at layer 1 and height 0. The folder path is
+                // written to prm.cfg before GetSettings(true) reloads it, and the projector is
+                // re-initialised for the new images.
                 this._ModelingInfo.CurLayer = 1;
                 this._ModelingInfo.ModelingHight = 0.0;
                 this._ModelingInfo.WriteFile();
@@ -648,8 +648,8 @@ namespace Flash75Core
             qsbase._HomePosition.home_Org_ABS.y = qsbase._HomePosition.home1_ABS.y + qsbase._ProcStatus.cur_pos.y - this._CameraCorrection.y;
 
             // p2ABS is the machine position that home3_ABS and home3_pos imply for the current
-            // home1. Unlike the Manual checks, this check runs whether or not _SoftLimit.Enable is
-            // set.
+            // home1. Unlike the Manual checks, _SoftLimit.Enable is not tested here; SoftLimitCheck
+            // passes every point when it is off.
             p2ABS.x = qsbase._HomePosition.home3_ABS.x - qsbase._HomePosition.home3_pos.x;
             p2ABS.y = qsbase._HomePosition.home3_ABS.y - qsbase._HomePosition.home3_pos.y;
 
@@ -657,8 +657,9 @@ namespace Flash75Core
             iRtn = qsbase.SoftLimitCheck(p2ABS);
             if (iRtn != 0)
             {
-                // Rollback path. Only the origin has changed so far, so it is restored; home1 is
-                // left as it is. cur_pos is restored and the soft-limit error is thrown.
+                // Rollback path. The origin is restored; home1 is left as it is, and the cleared
+                // correction angles stay cleared. cur_pos is restored and the soft-limit error is
+                // thrown.
                 qsbase._HomePosition.home_Org_ABS.x = org_ABS.x;
                 qsbase._HomePosition.home_Org_ABS.y = org_ABS.y;
 

@@ -10,7 +10,7 @@ namespace TelroNia
         private static string LogName;
 
         /// <summary>
-        /// Only values handled in sysGetPathName give a path; the rest make it return false.
+        /// Values not handled in sysGetPathName make it return false with the MT Path folder.
         /// </summary>
         public enum DriveKind
         {

@@ -52,7 +52,7 @@ namespace TelroNia
             // number.
             strDefault = iDefault.ToString();
             strValue = GetIniFile(strIniFileName, strSecName, strKeyName, strDefault);
-            // Out-of-range or non-numeric text returns the default, e.g. "70000" for Int16.
+            // Out-of-range or non-numeric text returns the default, e.g. "3000000000" or "abc".
             if (!int.TryParse(strValue, out iValue)) return iDefault;
             return iValue;
         }

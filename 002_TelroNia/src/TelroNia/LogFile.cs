@@ -244,7 +244,7 @@ namespace TelroNia
                 iAtPos2 = 0;
                 strCutTrace = null;
                 // Drops leading " at" frames until only the last one remains, so just the
-                // innermost frame is logged.
+                // outermost frame is logged.
                 while (strTrace != null && 0 <= iAtPos1)
                 {
                     iAtPos1 = strTrace.IndexOf(" at");

@@ -63,8 +63,8 @@ namespace TelroNia
 		}
 
 		/// <summary>
-		/// Values come in pairs: each even value is a machine and the next odd value is its solder
-		/// variant. qsGetCndInfo depends on this pairing when it sets SolderOption and MachinType.
+		/// Up to FPATSOLDER, values come in pairs: each even value is a machine and the next odd
+		/// value is its solder variant.
 		/// </summary>
 		public enum enMachinType : short
 		{
@@ -1307,8 +1307,8 @@ namespace TelroNia
 		}
 
 		/// <summary>
-		/// Only the keys listed here are loaded. org, down_speed and spdl_rpm in SprtCnd stay
-		/// unchanged. Every failure is swallowed and true is returned.
+		/// Only the keys listed here are loaded. org, down_speed and spdl_rpm in SprtCnd take the
+		/// values kept in wSprtCnd. Every failure is swallowed and true is returned.
 		/// </summary>
 		public static bool SprtCndRead(string SprtIniName, ref SPRTOUTCND SprtCnd)
 		{

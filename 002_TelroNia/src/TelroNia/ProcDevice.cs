@@ -68,9 +68,8 @@ namespace TelroNia
 		{
 			enCommStatus result = enCommStatus.COMM_OK;
 
-			// Only the non-SOLDER models from FPZ onward open the device. FP21, FB3 and every
-			// SOLDER variant fall through with COMM_OK and open nothing. The same pattern holds in
-			// the other switches in this class.
+			// Only FPZ, FPNT, FPST, SPRT, CAMTP, DFM300, FPTB and FPAT open the device. Every other
+			// type falls through with COMM_OK and opens nothing.
 			switch (qsbase.MachinType)
 			{
 				case Proc.enMachinType.FP21:
@@ -1663,7 +1662,7 @@ namespace TelroNia
 			int iWkPulse = 0;
 
 			// P_Zpos is the Z value of the board surface: the base height minus board thickness
-			// plus underlay (sute_atu). P_Deepauf is that surface plus the process depth. Each
+			// and underlay (sute_atu). P_Deepauf is that surface plus the process depth. Each
 			// repeat pass goes RepOffset further from the surface, starting RepStartOffset in. For
 			// example, with ZPosTbl[0]=10, rthck+sute_atu=2, ProcDeep=1, RepOffset=0.3,
 			// RepStartOffset=0.1 and RepLoopCount=2, this gives P_Zpos=8, P_Deepauf=9 and

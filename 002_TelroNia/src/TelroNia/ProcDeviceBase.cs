@@ -3,8 +3,8 @@ using System.Windows.Forms;
 namespace TelroNia
 {
     /// <summary>
-    /// Base for the machine driver. Every FPZ_ method builds one text command ending in a carriage
-    /// return, sends it through the shared port and maps the reply status to a COMM_ status through
+    /// Base for the machine driver. Most FPZ_ methods build one text command ending in a carriage
+    /// return, send it through the shared port and map the reply status to a COMM_ status through
     /// FPZ_Error. All state fields are static, so every instance shares one port, one error latch
     /// and one position.
     /// </summary>
@@ -267,7 +267,7 @@ namespace TelroNia
                 }
             }
 
-            // Codes not listed, such as 0 or 30 and above, fall through to sending z unchanged.
+            // Codes not listed, such as 0 to 2, 20 or 30, fall through to sending z unchanged.
             switch (_z_flag)
             {
                 //シュミレーション用
@@ -1802,8 +1802,8 @@ namespace TelroNia
             return _retStatus;
         }
         /// <summary>
-        /// Each call toggles counting on or off and zeroes the counter. Two calls in a row leave
-        /// counting off.
+        /// Each call toggles counting on or off and zeroes the counter. Two calls in a row restore
+        /// the earlier state.
         /// </summary>
         protected void FPZ_Clear_ProcCounter()
         {

@@ -26,7 +26,7 @@ namespace TelroNia
             // システム設定のパス取得
             Cam.sysGetPathName(Cam.DriveKind.DRV_COMMON_DOC, out pszPathName);
             // The separator must be added here before the file name is appended, so the full path
-            // is the common document folder plus "\Config.sys".
+            // is the MT Path folder plus "\Config.sys".
             pszPathName += "\\";
             pszPathName += SYSTEM_FILE_NAME;
 

@@ -925,7 +925,7 @@ namespace TelroNia
         /// <summary>
         /// Works out the absolute P1 and P2 for a face with the same steps as CalSetHomePos.
         /// Afterwards it puts back every home point, offset, correction angle and the current
-        /// position it touched. TopBotom and home2_ABS are neither changed nor saved.
+        /// position it touched. TopBotom is neither changed nor saved.
         /// </summary>
         public void CalcHomePos(int face, out PointDbl p1abs, out PointDbl p2abs)
         {
